@@ -4669,6 +4669,11 @@ namespace VCTBiz
                 this.OnShowProgress(Thread.CurrentThread, new ShowProgressArgs(total, current, msg));
         }
 
+        protected void ShowProgress(string msg)
+        {
+            ShowProgress(msg, -1, -1);
+        }
+
         protected void FinishImport(string layerName, int totalCount, int successCount, TimeSpan ts)
         {
             if (this.OnLayerImpFinish != null)
