@@ -183,7 +183,7 @@ namespace VCTBiz
             LayerNameTrans.Add(new CodeName("JBNTBHTBZJ", "基本农田图斑注记"));
             LayerNameTrans.Add(new CodeName("JBNTBHTBZJ", "基本农田保护图斑注记"));
             LayerNameTrans.Add(new CodeName("KFYQ", "开发园区", "2099010000"));
-            LayerNameTrans.Add(new CodeName("KFYQZJ", "开发园区注记", "209902000"));
+            LayerNameTrans.Add(new CodeName("KFYQZJ", "开发园区注记", "2099020000"));
             LayerNameTrans.Add(new CodeName("ZJ", "注记", ""));
             // Each polygon layer is paired with the line layer that holds its boundary arcs, and
             // so are the update layers below. Polygon assembly and IsNeedRead rely on these pairs.
@@ -559,10 +559,9 @@ namespace VCTBiz
                     }
                 }
                 // b is true only when the zone-derived lookup produced an unknown coordinate
-                // system. In that case the reference is rebuilt from the header's MERIDIAN value,
-                // the detected unit and SCALE. If no key fell into either range, b stays false and
-                // m_SpatialRef is left as it was.
-                if (b)
+                // system. In that case, and when no key fell into either range, the reference is
+                // built from the header's MERIDIAN value, the detected unit and SCALE.
+                if (b || m_SpatialRef == null)
                 {
                     m_SpatialRef = this.ExportSpatialReference(m_Unit, m_Scale, m_Meridinan, m_bHasZoneNum);
                 }
@@ -3872,6 +3871,9 @@ namespace VCTBiz
             int bsm = -1;
             string msg = string.Empty;
             string ysdm = string.Empty;
+            // happen is computed only when the element code changes and holds for the rows of
+            // that code that follow.
+            bool happen = false;
 
             while (this.ReadLine(out msg))
             {
@@ -3879,13 +3881,10 @@ namespace VCTBiz
 
                 bsm = GetBsmFromAttriLine(msg);
                 ysdm = this.GetYsdmFromAttriLine(msg);
-                bool happen = false;
-                // happen is computed only when the element code changes and is false on every
-                // other row. Only the first row of each run of the same code is attached, and the
-                // others are skipped.
                 if (ysdm != CurYSDM)
                 {
                     CurYSDM = ysdm;
+                    happen = false;
                     // A dictionary is created even for codes without annotation geometry, so
                     // CurAnnos is never null below.
                     if (!m_AnnoLayers.ContainsKey(CurYSDM))

@@ -125,5 +125,14 @@ namespace VCTBiz.Tests
             Assert.Equal(new[] { 402 }, reader.AnnoLayers["2001010200"].Keys);
             Assert.Equal(2, reader.PolygonLayers["2001010100"].Count);
         }
+    
+        [Fact]
+        public void ALayerOfUnknownNameIsNamedByItsFeatureCode()
+        {
+            string path = TestData.Variant("sample.vct", t => t.Replace("2001010200,地类图斑注记,Annotation,0,0,0,ZJ", "2099020000,园区注记,Annotation,0,0,0,YQZJ"));
+            MyLayer layer = new VCTReader(path).ReadLayers().Single(l => l.YSDM == "2099020000");
+            Assert.Equal("KFYQZJ", layer.LayerName);
+            Assert.True(layer.IsStdLayer);
+        }
     }
 }

@@ -1,6 +1,9 @@
 using System;
 using System.IO;
 using System.Text;
+using ESRI.ArcGIS.DataSourcesGDB;
+using ESRI.ArcGIS.esriSystem;
+using ESRI.ArcGIS.Geodatabase;
 
 namespace VCTBiz.Tests
 {
@@ -20,6 +23,13 @@ namespace VCTBiz.Tests
             string dir = Path.Combine(Path.GetTempPath(), "vctbiz-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             return dir;
+        }
+
+        /// <summary>A new personal geodatabase in a folder of the test's own, as a caller hands it to the readers.</summary>
+        public static IFeatureWorkspace NewWorkspace()
+        {
+            IWorkspaceName name = new AccessWorkspaceFactoryClass().Create(NewFolder(), "target.mdb", null, 0);
+            return (IFeatureWorkspace)((IName)name).Open();
         }
 
         /// <summary>A copy of a sample with its text changed, written in GB2312 as the readers expect.</summary>
