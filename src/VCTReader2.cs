@@ -168,7 +168,7 @@ namespace VCTBiz
         /// <summary>
         /// 数据集名称
         /// </summary>
-        protected string m_FeatureDatasetName;
+        protected string m_FeatureDatasetName = "";
 
         /// <summary>
         /// 导出工作空间
@@ -338,6 +338,45 @@ namespace VCTBiz
         #region Function
         public void ReadPositionInfo()
         {
+            // 扫描一次文件，记录各段位置（与VCTTextReader.CurrentPosition同一行号）：Begin为标记的下一行，
+            // End为标记所在行；每个属性表的范围为表名的下一行到TableEnd所在行
+            m_TableRanges = new Dictionary<string, TableRange>();
+            VCTTextReader reader = new VCTTextReader(VctFile);
+            reader.Open();
+            string line = string.Empty;
+            bool inAttribute = false;
+            TableRange range = null;
+            while (reader.ReadLine(out line))
+            {
+                switch (line.ToUpper())
+                {
+                    case "POINTBEGIN": PointBegin = reader.CurrentPosition + 1; break;
+                    case "POINTEND": PointEnd = reader.CurrentPosition; break;
+                    case "LINEBEGIN": LineBegin = reader.CurrentPosition + 1; break;
+                    case "LINEEND": LineEnd = reader.CurrentPosition; break;
+                    case "POLYGONBEGIN": PolygonBegin = reader.CurrentPosition + 1; break;
+                    case "POLYGONEND": PolygonEnd = reader.CurrentPosition; break;
+                    case "ANNOTATIONBEGIN": AnnotationBegin = reader.CurrentPosition + 1; break;
+                    case "ANNOTATIONEND": AnnotationEnd = reader.CurrentPosition; break;
+                    case "ATTRIBUTEBEGIN": AttributeBegin = reader.CurrentPosition + 1; inAttribute = true; break;
+                    case "ATTRIBUTEEND": AttributeEnd = reader.CurrentPosition; inAttribute = false; break;
+                    case "TABLEEND":
+                        if (range != null)
+                        {
+                            range.EndLine = reader.CurrentPosition;
+                            range = null;
+                        }
+                        break;
+                    default:
+                        if (inAttribute && range == null)
+                        {
+                            range = new TableRange(line.ToUpper(), reader.CurrentPosition + 1, -1);
+                            m_TableRanges[range.TableName] = range;
+                        }
+                        break;
+                }
+            }
+            reader.Close();
         }
 
         public bool ReadData()
@@ -355,6 +394,22 @@ namespace VCTBiz
                     return false;
                 }
                 if (!ReadVCTTableStruct())
+                {
+                    return false;
+                }
+                if (!ReadVCTPoint())
+                {
+                    return false;
+                }
+                if (!ReadVCTLine())
+                {
+                    return false;
+                }
+                if (!ReadVCTPolygon())
+                {
+                    return false;
+                }
+                if (!ReadVCTAnnotation())
                 {
                     return false;
                 }
@@ -1019,9 +1074,10 @@ namespace VCTBiz
                 string line = string.Empty;
 
                 // The point reader depends on PointBegin, PointEnd and the table ranges, and it
-                // writes the features directly. The secondary reader steps through the attribute
-                // rows in parallel, and when a point's id does not match the current attribute
-                // row, the point is only cached.
+                // writes the features directly when the layer's class already exists. The
+                // secondary reader steps through the attribute rows in parallel, and when a point's
+                // id does not match the current attribute row, or the class is not created yet, the
+                // point is only cached.
                 m_PrimReader.ReadToLine(out line, PointBegin);
                 int lineNum1 = -1;
                 int lineNum2 = -1;
@@ -1077,7 +1133,14 @@ namespace VCTBiz
                             CurPoints = m_PointLayers[CurYSDM];
 
                             pFeatureClass = CurLayer.m_FeatureClass;
-
+                        }
+                        else
+                        {
+                            CurPoints = null;
+                        }
+                        // 要素类由ReadVCTAttribute创建，尚未创建时点只缓存，由ExportPoint导出
+                        if (CurLayer != null && pFeatureClass != null)
+                        {
                             if (pWPointCursor != null)
                             {
                                 pWPointCursor.Flush();
@@ -1107,10 +1170,6 @@ namespace VCTBiz
                                 lstWBXInt.Add(pFeatureClass.FindField(fields[i].FieldName));
                             }
                         }
-                        else
-                        {
-                            CurPoints = null;
-                        }
                     }
 
 
@@ -1131,6 +1190,14 @@ namespace VCTBiz
                         x = list[0];
                         y = list[1];
                         MyPoint pt = new MyPoint(x, y);
+                        if (pFeatureClass == null)
+                        {
+                            if (!CurPoints.ContainsKey(lineNum1))
+                            {
+                                CurPoints.Add(lineNum1, pt);
+                            }
+                            continue;
+                        }
 
                         //属性行
                         m_SecondReader.ReadLine(out line);
@@ -1199,9 +1266,12 @@ namespace VCTBiz
                         }
                     }
                 }
-                pWPointCursor.Flush();
-                ComReleaser.ReleaseCOMObject(pWPointCursor);
-                pWPointCursor = null;
+                if (pWPointCursor != null)
+                {
+                    pWPointCursor.Flush();
+                    ComReleaser.ReleaseCOMObject(pWPointCursor);
+                    pWPointCursor = null;
+                }
 
             }
             catch (Exception ex)
@@ -4420,6 +4490,7 @@ namespace VCTBiz
 
         void IRead2Mdb.Read2Mdb()
         {
+            Exe();
         }
 
         #endregion
