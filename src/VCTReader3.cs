@@ -77,14 +77,13 @@ namespace VCTBiz
                         break;
                     }
                 }
-                // This is reached when no zone key was in range, and it keeps m_SpatialRef null if
-                // none of the DicDH keys is usable.
-                if (blnVal)
+                // When no zone key was in range, the reference also comes from the header's unit,
+                // scale and meridian.
+                if (blnVal || m_SpatialRef == null)
                 {
                     m_SpatialRef = ExportSpatialReference(m_Unit, this.m_Scale, m_Meridinan, m_bHasZoneNum);
                 }
-                // Only decimal-degree data gets a fallback reference with zero scale and meridian.
-                // Other units keep a null reference, so geometries are imported without one.
+                // Decimal-degree data without a reference gets one with zero scale and meridian.
                 if (m_SpatialRef == null)
                 {
                     if (m_Unit == ESRI.ArcGIS.esriSystem.esriUnits.esriDecimalDegrees)
@@ -849,10 +848,6 @@ namespace VCTBiz
                     ReadNextLine(out strLine);
                     datFile.WriteLine(strLine);
 
-                    //子类代码
-                    ReadNextLine(out strLine);
-                    datFile.WriteLine(strLine);
-
                     //注记内容
                     ReadNextLine(out strLine);
                     datFile.WriteLine(strLine);
@@ -1492,7 +1487,7 @@ namespace VCTBiz
 
                         ReadNextLine(sr,out strLine);
                         // The field order follows ReadVCTAnnotation's writes. The eighth line, the
-                        // rotation, is stored in x and passed on as such.
+                        // character spacing, is stored in x and passed on as the interval.
                         fontSize = ToDouble(strLine);
 
                         ReadNextLine(sr,out strLine);
