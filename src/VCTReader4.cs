@@ -97,8 +97,8 @@ namespace VCTBiz
                 if (Canceled) return false;
 
                 // setDH becomes true when a zone number was found but the derived reference came
-                // back unknown. In that case the header's own unit, scale and meridian are used
-                // instead.
+                // back unknown. In that case, and when no zone number gave a reference, the
+                // header's own unit, scale and meridian are used instead.
                 bool setDH = false;
                 int tmpdh = 0;
                 foreach (string sdh in DicDH.Keys)
@@ -123,7 +123,7 @@ namespace VCTBiz
                         }
                     }
                 }
-                if (setDH)
+                if (setDH || m_SpatialRef == null)
                 {
                     m_SpatialRef = ExportSpatialReference(m_Unit, m_Scale, m_Meridinan, m_bHasZoneNum);
                 }
@@ -209,7 +209,7 @@ namespace VCTBiz
                         }
                     }
                 }
-                if (setDH)
+                if (setDH || m_SpatialRef == null)
                 {
                     m_SpatialRef = ExportSpatialReference(m_Unit, m_Scale, m_Meridinan, m_bHasZoneNum);
                 }
