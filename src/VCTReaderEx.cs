@@ -59,8 +59,7 @@ namespace VCTBiz
                 if (!ReadVCTAnnotation()) return false;
                 if (Canceled) return false;
 
-                // This path returns false even after all steps succeed.
-                return false;
+                return true;
             }
             catch (Exception ex)
             {
@@ -301,6 +300,10 @@ namespace VCTBiz
                     y = ilDW[1];
                     // Only X passes through RecDH. Y and the other values are stored as read.
                     RecDH(ref x);
+                    if (!CurPoints.ContainsKey(nPntID))
+                    {
+                        CurPoints.Add(nPntID, new MyPoint(x, y));
+                    }
 
                     try
                     {
@@ -448,9 +451,8 @@ namespace VCTBiz
                     {
                         ReadLine(out sLine);//顶点坐标
                         GetSubDouble(sLine, m_Delimiter, ilDW);//分解各顶点坐标
-                        // MyLine is built but never added to CurLines, so the line dictionaries
-                        // stay empty. Line geometry here lives only in the temp table, one row per
-                        // vertex keyed by the line's BSM.
+                        // The line goes to CurLines and to the temp table, one row per vertex
+                        // keyed by the line's BSM.
                         line.Add(new MyPoint(ilDW[0], ilDW[1]));
 
                         x = ilDW[0];
@@ -480,6 +482,10 @@ namespace VCTBiz
                         catch
                         {
                         }
+                    }
+                    if (!CurLines.ContainsKey(nLinID))
+                    {
+                        CurLines.Add(nLinID, line);
                     }
                 }
             }
@@ -566,7 +572,6 @@ namespace VCTBiz
                     //获取属性点坐标信息
                     MyPoint p = new MyPoint(ilDW[0], ilDW[1]);
                     pX = p.X;
-                    // pX is computed but not stored anywhere below.
                     RecDH(ref pX);
                     IList<int> list = new List<int>();
                     ReadLine(out sLine);//面构成弧段数
@@ -644,6 +649,10 @@ namespace VCTBiz
                             {
                             }
                         }
+                    }
+                    if (!CurPolygons.ContainsKey(nPlyID))
+                    {
+                        CurPolygons.Add(nPlyID, new MyPolygon(list, p));
                     }
                 }
             }
@@ -784,9 +793,8 @@ namespace VCTBiz
                     ToInteger32(sLine);
                     ReadNextLine(out sLine);//获取注记位置
                     GetSubDouble(sLine, m_Delimiter, ilDW);//注记几何
-                    // The position line needs at least three numbers, because indexes 1 and 2 are
-                    // read. A shorter line stops the whole annotation pass rather than just this
-                    // record.
+                    // The position line needs at least three numbers: x, y and the angle. A shorter
+                    // line stops the whole annotation pass rather than just this record.
                     if (ilDW.Count < 3)
                     {
                         ShowProgress("VCT注记部分格式错误！该行应该为注记位置的描述，实际为：" + sLine);
@@ -795,11 +803,15 @@ namespace VCTBiz
 
                     if (Canceled) return false;
 
-                    // Values are taken from ilDW[1] and ilDW[2], not ilDW[0]. The names
-                    // fltFontSize and fltFontInterval fill the X and Y parameter slots.
-                    fltFontSize = ilDW[1];
-                    fltFontInterval = ilDW[2];
+                    // The position line is x,y,angle. The names fltFontSize and fltFontInterval
+                    // fill the X and Y parameter slots.
+                    fltFontSize = ilDW[0];
+                    fltFontInterval = ilDW[1];
                     RecDH(ref fltFontSize);
+                    if (!CurAnnos.ContainsKey(nBSM))
+                    {
+                        CurAnnos.Add(nBSM, new MyAnno(strContent, strHizeName, strLength, m_LabelHeight, m_LabelLength, strFontName, new AnnoPoint(fltFontSize, fltFontInterval, ilDW[2])));
+                    }
                     try
                     {
                         if (UserSqlParaBind)

@@ -275,11 +275,14 @@ namespace ESRI.ArcGIS.Geodatabase
 
         /// <summary>Backslashes count as separators, as on Windows.</summary>
         internal static string Key(string path) { return path.Replace('\\', '/').TrimEnd('/'); }
-        internal static void Register(Workspace ws) { s_Workspaces[Key(ws.PathName)] = ws; }
+        internal static void Register(Workspace ws) { lock (s_Workspaces) s_Workspaces[Key(ws.PathName)] = ws; }
         public static Workspace Find(string path)
         {
             Workspace ws;
-            if (!s_Workspaces.TryGetValue(Key(path), out ws)) throw new COMException("No workspace at " + path);
+            lock (s_Workspaces)
+            {
+                if (!s_Workspaces.TryGetValue(Key(path), out ws)) throw new COMException("No workspace at " + path);
+            }
             return ws;
         }
 
