@@ -1259,7 +1259,7 @@ namespace VCTBiz
 
                     ReadNextLine(out line);
                     // The first of these two reads is a field that is not used. The second is the
-                    // annotation text.
+                    // font name, and the colour follows it.
                     ReadNextLine(out line);
                     strCount = line;//注记内容
 
@@ -1294,7 +1294,7 @@ namespace VCTBiz
                     }
                     oPoint = new AnnoPoint(dList[0], dList[1], dList[2]);
 
-                    oMyAnno = new MyAnno(ysdmPoint, strCount, fontName,
+                    oMyAnno = new MyAnno(strCount, ysdmPoint, fontName,
                         dSize, dInterval,bxx, oPoint);
 
                     //根据注记的要素代码，将注记加入到对应的注记字典中去
