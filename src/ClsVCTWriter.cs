@@ -2000,10 +2000,6 @@ namespace VCTBiz
                         bIsClosed = false;
                         while (GetNextObjectID_Special(ref pPolygon, ref currentEnd, ref listOid, ref dicLine, ref currentBSM))
                         {
-                            // This value is skipped outright. Since the loop continues without
-                            // adding it, the chain still advances to that line's far end.
-                            if (currentBSM == 72582 || currentBSM == -72582)
-                                continue;
                             nextList.Add(currentBSM);
                             if (IsPointEqual(ref currentPointStart, ref currentEnd, m_Tolerance))
                             {

@@ -87,8 +87,9 @@ namespace VCTBiz.Tests
             extra.set_Value(dltb.FindField("BSM"), 0);
             dltb.Insert(true).InsertFeature(extra);
 
-            string path = Path.Combine(TestData.NewFolder(), "out.vct");
-            Assert.True(new ClsVCTWriter(classes, path) { ResetBSM = false }.ExecuteWrite());
+            string folder = TestData.NewFolder();
+            string path = Path.Combine(folder, "out.vct");
+            Assert.True(new ClsVCTWriter(classes, path) { ResetBSM = false, TemporaryDirectory = folder }.ExecuteWrite());
             IFeatureWorkspace back = TestData.NewWorkspace();
             Assert.True(new VCTReader(path) { Workspace = back }.Exe());
             Imported.AssertSample(back);
