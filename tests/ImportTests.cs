@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using ESRI.ArcGIS.Carto;
-using ESRI.ArcGIS.Display;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
 using Xunit;
