@@ -45,10 +45,7 @@ namespace ESRI.ArcGIS.esriSystem
 
     public interface IPropertySet { }
 
-    public class UID
-    {
-        public object Value { get; set; }
-    }
+    public class UID { }
 }
 
 namespace ESRI.ArcGIS.ADF

@@ -98,8 +98,9 @@ namespace ESRI.ArcGIS.Geodatabase
         ISpatialReference SpatialReference { get; }
     }
 
-    public interface IFeatureDataset : IDataset
+    public interface IFeatureDataset
     {
+        string Name { get; }
         IFeatureClass CreateFeatureClass(string name, IFields fields, UID clsid, UID extClsid, esriFeatureType featureType, string shapeFieldName, string configKeyword);
     }
 
@@ -336,15 +337,12 @@ namespace ESRI.ArcGIS.Geodatabase
         public bool IsInEditOperation { get { return m_InOperation; } }
     }
 
-    public class FeatureDataset : IFeatureDataset, IGeoDataset
+    public class FeatureDataset : IFeatureDataset
     {
         private readonly Workspace m_Workspace;
         public FeatureDataset(Workspace ws, string name, ISpatialReference sr) { m_Workspace = ws; Name = name; SpatialReference = sr; }
         public string Name { get; private set; }
-        public IWorkspace Workspace { get { return m_Workspace; } }
         public ISpatialReference SpatialReference { get; private set; }
-        public IEnvelope Extent { get { return null; } }
-        public void Delete() { throw new COMException("Deleting a feature dataset is not supported by the stand-in"); }
         public IFeatureClass CreateFeatureClass(string name, IFields fields, UID clsid, UID extClsid, esriFeatureType featureType, string shapeFieldName, string configKeyword)
         {
             return m_Workspace.AddClass(new FeatureClass(m_Workspace, this, name, fields, shapeFieldName, false));
@@ -506,7 +504,7 @@ namespace ESRI.ArcGIS.Geodatabase
                 Display.TextSymbolClass symbol = copy.Symbol as Display.TextSymbolClass;
                 if (symbol != null)
                 {
-                    SetIfPresent("FontSize", symbol.Font == null ? (object)DBNull.Value : (double)((stdole.IFontDisp)symbol.Font).Size);
+                    SetIfPresent("FontSize", symbol.Font == null ? (object)DBNull.Value : (double)symbol.Font.Size);
                     SetIfPresent("CharacterSpacing", symbol.CharacterSpacing);
                 }
             }

@@ -59,7 +59,7 @@ namespace ESRI.ArcGIS.Geometry
         void SimplifyEx(bool allowMultipartNonSimple, bool allowOverlappingRings, bool orientRings);
     }
 
-    public interface IGeometryBag : IGeometry { }
+    public interface IGeometryBag { }
 
     public interface IEnumGeometry
     {
@@ -143,11 +143,10 @@ namespace ESRI.ArcGIS.Geometry
         }
     }
 
-    public class PolylineClass : PathBase, IPolyline, ITopologicalOperator3
+    public class PolylineClass : PathBase, IPolyline
     {
         public IPoint FromPoint { get { return get_Point(0); } }
         public IPoint ToPoint { get { return get_Point(Points.Count - 1); } }
-        public void Simplify() { }
         public override GeometryBase Copy() { return CopyPoints(new PolylineClass()); }
     }
 
@@ -199,24 +198,12 @@ namespace ESRI.ArcGIS.Geometry
         }
     }
 
-    public class GeometryBagClass : GeometryBase, IGeometryBag, IEnumGeometry, IGeometryCollection
+    public class GeometryBagClass : IGeometryBag, IEnumGeometry
     {
         public readonly List<IGeometry> Geometries = new List<IGeometry>();
         private int m_Next;
-        public void AddGeometry(IGeometry inGeometry, ref object before, ref object after) { Geometries.Add(inGeometry); }
         public IGeometry Next() { return m_Next < Geometries.Count ? Geometries[m_Next++] : null; }
         public void Reset() { m_Next = 0; }
-        public override bool IsEmpty { get { return Geometries.Count == 0; } }
-        public override GeometryBase Copy()
-        {
-            GeometryBagClass copy = new GeometryBagClass() { SpatialReference = SpatialReference };
-            foreach (IGeometry g in Geometries) copy.Geometries.Add(((GeometryBase)g).Copy());
-            return copy;
-        }
-        public override IEnumerable<PointClass> Vertices
-        {
-            get { foreach (IGeometry g in Geometries) foreach (PointClass p in ((GeometryBase)g).Vertices) yield return p; }
-        }
     }
 
     public class PolygonClass : GeometryBase, IPolygon4, IPointCollection, IGeometryCollection, IArea, ITopologicalOperator3, IHitTest
@@ -258,7 +245,7 @@ namespace ESRI.ArcGIS.Geometry
         {
             get
             {
-                GeometryBagClass bag = new GeometryBagClass() { SpatialReference = SpatialReference };
+                GeometryBagClass bag = new GeometryBagClass();
                 foreach (RingClass r in Rings) if (r.IsExterior) bag.Geometries.Add(r);
                 return bag;
             }
@@ -267,7 +254,7 @@ namespace ESRI.ArcGIS.Geometry
         public IGeometryBag get_InteriorRingBag(IRing exteriorRing)
         {
             RingClass outer = (RingClass)exteriorRing;
-            GeometryBagClass bag = new GeometryBagClass() { SpatialReference = SpatialReference };
+            GeometryBagClass bag = new GeometryBagClass();
             foreach (RingClass r in Rings)
             {
                 // A hole belongs to the smallest exterior ring that holds it.
