@@ -35,15 +35,18 @@ namespace VCTBiz.Tests
         }
 
         [Fact]
-        public void ExeFollowsTheLayerMapIntoTheFeatureDataset()
+        public void ExeFollowsTheLayerMapIntoTheFeatureDatasetAndExportReference()
         {
             IFeatureWorkspace ws = TestData.NewWorkspace();
             VCTReader reader = new VCTReader(TestData.Sample("sample.vct")) { Workspace = ws, FeatureDataset = "BASE", OnlyMapedLayer = true };
             reader.LayerMap.Add(new MyLayerMap("DLTB", "TB"));
             reader.LayerMap.Add(new MyLayerMap("DLTBZJ", "TBZJ"));
+            reader.ExportSpatialRef = new SpatialReferenceEnvironmentClass().CreateProjectedCoordinateSystem((int)esriSRProjCS4Type.esriSRProjCS_Xian1980_3_Degree_GK_CM_117E);
             Assert.True(reader.Exe());
             IFeatureClass tb = ws.OpenFeatureClass("TB");
             Assert.Equal("BASE", tb.FeatureDataset.Name);
+            Assert.Same(reader.ExportSpatialRef, ((IGeoDataset)tb).SpatialReference);
+            Assert.Same(reader.ExportSpatialRef, Imported.ByBsm(ws, "TB", 302).Shape.SpatialReference);
             Assert.Equal(840000.0, ((IArea)Imported.ByBsm(ws, "TB", 301).Shape).Area, 6);
             Assert.Equal(2, Imported.Features(ws, "TBZJ").Count);
             foreach (string skipped in new[] { "DLTB", "DLJX", "CLKZD" })
