@@ -8,18 +8,11 @@ namespace VCTBiz.Tests
     /// <summary>Importing a large VCT through temp files, VCTReader3 (job 6).</summary>
     public class Reader3Tests
     {
-        private static VCTReader3 NewReader(string sample, IFeatureWorkspace ws)
-        {
-            string path = Path.Combine(TestData.NewFolder(), Path.GetFileName(sample));
-            File.Copy(sample, path);
-            return new VCTReader3(path) { Workspace = ws };
-        }
-
         [Fact]
         public void ExeImportsTheSampleAndRemovesItsTempFolder()
         {
             IFeatureWorkspace ws = TestData.NewWorkspace();
-            VCTReader3 reader = NewReader(TestData.Sample("sample.vct"), ws);
+            VCTReader3 reader = new VCTReader3(TestData.Copy("sample.vct")) { Workspace = ws };
             Assert.True(reader.Exe());
             Imported.AssertSample(ws);
             Assert.False(Directory.Exists(reader.TMPFilePath));
@@ -29,7 +22,7 @@ namespace VCTBiz.Tests
         public void ExeTakesTheHeaderReferenceWhenNoCoordinateCarriesAZone()
         {
             IFeatureWorkspace ws = TestData.NewWorkspace();
-            Assert.True(NewReader(TestData.Sample("sample3.vct"), ws).Exe());
+            Assert.True(new VCTReader3(TestData.Copy("sample3.vct")) { Workspace = ws }.Exe());
             IProjectedCoordinateSystem sr = (IProjectedCoordinateSystem)((IGeoDataset)ws.OpenFeatureClass("DLTB")).SpatialReference;
             Assert.Equal(117.0, sr.get_CentralMeridian(true));
             Assert.Equal(2, Imported.Features(ws, "DLTB").Count);

@@ -9,18 +9,11 @@ namespace VCTBiz.Tests
     /// <summary>Importing chosen layers within a domain, VCTReader4 (job 7).</summary>
     public class Reader4Tests
     {
-        private static VCTReader4 NewReader(string sample)
-        {
-            string path = Path.Combine(TestData.NewFolder(), Path.GetFileName(sample));
-            File.Copy(sample, path);
-            return new VCTReader4(path);
-        }
-
         [Fact]
         public void ExeImportsOnlyTheListedLayersWithinTheDomain()
         {
             IFeatureWorkspace ws = TestData.NewWorkspace();
-            VCTReader4 reader = NewReader(TestData.Sample("sample.vct"));
+            VCTReader4 reader = new VCTReader4(TestData.Copy("sample.vct"));
             reader.Workspace = ws;
             reader.InputLyers = new List<string> { "CLKZD", "DLJX", "DLTB" };
             reader.SetDoMain(39500000, 39600000, 4400000, 4500000);
@@ -41,8 +34,8 @@ namespace VCTBiz.Tests
         [Fact]
         public void GetSpatialReferenceReadsTheZoneOrTheHeader()
         {
-            Assert.Equal("esriSRProjCS_Xian1980_3_Degree_GK_Zone_39", NewReader(TestData.Sample("sample.vct")).GetSpatialReference().Name);
-            VCTReader4 noZone = NewReader(TestData.Sample("sample3.vct"));
+            Assert.Equal("esriSRProjCS_Xian1980_3_Degree_GK_Zone_39", new VCTReader4(TestData.Copy("sample.vct")).GetSpatialReference().Name);
+            VCTReader4 noZone = new VCTReader4(TestData.Copy("sample3.vct"));
             Assert.Equal(117.0, ((IProjectedCoordinateSystem)noZone.GetSpatialReference()).get_CentralMeridian(true));
             Assert.False(Directory.Exists(noZone.TMPFilePath));
         }
@@ -51,7 +44,7 @@ namespace VCTBiz.Tests
         public void ExeImportsAFileWithoutZoneNumbers()
         {
             IFeatureWorkspace ws = TestData.NewWorkspace();
-            VCTReader4 reader = NewReader(TestData.Sample("sample3.vct"));
+            VCTReader4 reader = new VCTReader4(TestData.Copy("sample3.vct"));
             reader.Workspace = ws;
             reader.InputLyers = new List<string> { "DLTB", "DLTBZJ" };
             Assert.True(reader.Exe());

@@ -25,6 +25,14 @@ namespace VCTBiz.Tests
             return dir;
         }
 
+        /// <summary>A copy of a sample in a folder of its own, for readers that put temp files beside it.</summary>
+        public static string Copy(string name)
+        {
+            string path = Path.Combine(NewFolder(), name);
+            File.Copy(Sample(name), path);
+            return path;
+        }
+
         /// <summary>A new personal geodatabase in a folder of the test's own, as a caller hands it to the readers.</summary>
         public static IFeatureWorkspace NewWorkspace()
         {

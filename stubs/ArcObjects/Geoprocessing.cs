@@ -98,7 +98,7 @@ namespace ESRI.ArcGIS.Geoprocessor
             FeatureClass result = CreateOutput(output, polygons, "LEFT_FID", "RIGHT_FID");
             foreach (LineString edge in merger.GetMergedLineStrings())
             {
-                Store(result, edge, -1, areas);
+                Store(result, edge, areas);
             }
         }
 
@@ -133,7 +133,7 @@ namespace ESRI.ArcGIS.Geoprocessor
                 double from = 0;
                 foreach (double to in cuts)
                 {
-                    Store(result, (LineString)indexed.ExtractLine(from, to), row.OID, areas);
+                    Store(result, (LineString)indexed.ExtractLine(from, to), areas, row.OID);
                     from = to;
                 }
             }
@@ -183,8 +183,8 @@ namespace ESRI.ArcGIS.Geoprocessor
             return (FeatureClass)Workspace.Find(output.Substring(0, cut)).CreateFeatureClass(output.Substring(cut + 1), fields, null, null, esriFeatureType.esriFTSimple, "Shape", "");
         }
 
-        /// <summary>Stores a line with the OIDs of the polygons just left and right of its middle (-1 for none).</summary>
-        private static void Store(FeatureClass result, LineString line, int sourceOID, List<KeyValuePair<int, NtsGeometry>> areas)
+        /// <summary>Stores a line with its leading relation values (the source line's OID, for Identity), then the OIDs of the polygons just left and right of its middle (-1 for none).</summary>
+        private static void Store(FeatureClass result, LineString line, List<KeyValuePair<int, NtsGeometry>> areas, params int[] leading)
         {
             if (line.Length == 0) return;
             LengthIndexedLine indexed = new LengthIndexedLine(line);
@@ -196,7 +196,7 @@ namespace ESRI.ArcGIS.Geoprocessor
             foreach (Coordinate c in line.Coordinates) shape.Points.Add(new PointClass(c.X, c.Y));
             feature.Shape = shape;
             int field = 2;
-            if (result.Fields.FieldCount == 5) feature.set_Value(field++, sourceOID);
+            foreach (int value in leading) feature.set_Value(field++, value);
             feature.set_Value(field++, Side(left, areas));
             feature.set_Value(field, Side(right, areas));
             result.Store(feature);
