@@ -176,39 +176,48 @@ namespace VCTBiz
             DateTime d1 = DateTime.Now;
             if (!Init())
             {
+                Finish();
                 return false;
             }
 
             if (!WriteVCTHead())
             {
+                Finish();
                 return false;
             }
             if (!WriteVCTFeatureCode())
             {
+                Finish();
                 return false;
             }
             if (!WriteVCTTableStructure())
             {
+                Finish();
                 return false;
             }
             if (!WriteVCTPoint())
             {
+                Finish();
                 return false;
             }
             if (!WriteVCTLine())
             {
+                Finish();
                 return false;
             }
             if (!WriteVCTPolygon())
             {
+                Finish();
                 return false;
             }
             if (!WriteVCTAnnotation())
             {
+                Finish();
                 return false;
             }
             if (!WriteVCTAttribute())
             {
+                Finish();
                 return false;
             }
             Finish();
@@ -952,6 +961,7 @@ namespace VCTBiz
             string strLayerNameCHS = m_VCTHelper.YSDM2LyrCHS(ysdm);
             LogMsg("正在导出" + strLayerNameCHS);
             string[] arrFileds = m_VCTHelper.Lyr2Fields("ZJ") as string[];
+            IFeatureCursor pCursor = null;
             try
             {
                 IList<int> listFieldIndex = new List<int>();
@@ -988,7 +998,7 @@ namespace VCTBiz
                 int nFontSizeColNum = pAnnotationClass.FindField("FontSize");
                 int nCharSpacingColNum = pAnnotationClass.FindField("CharacterSpacing");
 
-                IFeatureCursor pCursor = pAnnotationClass.Search(null, true);
+                pCursor = pAnnotationClass.Search(null, true);
                 pFeature = pCursor.NextFeature();
                 while (pFeature != null)
                 {
@@ -1022,8 +1032,9 @@ namespace VCTBiz
                     txtEle = pEle as ITextElement;
                     pTextSymbol = txtEle.Symbol;
                     pPoint = pEle.Geometry as IPoint;
-                    // If the annotation has no point geometry, the previous feature's coordinates
-                    // are reused, or 0,0 for the first feature.
+                    // Annotation placed along a line is written at the line's start point.
+                    if (pPoint == null && pEle.Geometry is IPolyline)
+                        pPoint = ((IPolyline)pEle.Geometry).FromPoint;
                     if (pPoint != null)
                     {
                         xPoint = pPoint.X;
@@ -1070,6 +1081,7 @@ namespace VCTBiz
             }
             catch (Exception ex)
             {
+                ComReleaser.ReleaseCOMObject(pCursor);
                 LogMsg("导出" + strLayerNameCHS + "失败：" + ex.Message);
                 return false;
             }
@@ -1732,10 +1744,10 @@ namespace VCTBiz
                                     sb.Append(m_sSeparator);
                             }
                         }
-                        // Unlike the guarded trim in InitPolyClass, this runs unconditionally, so
-                        // an empty group list leaves a zero-length builder and this assignment
-                        // throws. The catch below then ends the whole layer.
-                        sb.Length -= 1;
+                        // The trailing separator is dropped, or the line break after a full line of
+                        // eight; an empty group list leaves nothing to drop.
+                        if (sb.Length > 0)
+                            sb.Length -= (nPointNum % 8 == 0) ? 2 : 1;
 
                         AddPolygon(nPointNum.ToString());
                         AddPolygon(sb.ToString());
@@ -1880,9 +1892,10 @@ namespace VCTBiz
                             }
                         }
                         // An empty builder means GroupOIDs matched no boundary lines. The polygon
-                        // is still written, with a count of 0 and a blank reference line.
+                        // is still written, with a count of 0 and a blank reference line. Otherwise
+                        // the trailing separator is dropped, or the line break after a full line.
                         if (sb.Length > 0)
-                            sb.Length -= 1;
+                            sb.Length -= (nPointNum % 8 == 0) ? 2 : 1;
                         else
                         {
                             nExportNoZero++;
@@ -1947,6 +1960,12 @@ namespace VCTBiz
                 while (listOid.Count > 0)
                 {
                     oid = listOid[0];
+                    // A line left out of the line section (no BSM or no shape) is passed over.
+                    if (!dicLine.ContainsKey(Math.Abs(oid)))
+                    {
+                        listOid.Remove(oid);
+                        continue;
+                    }
 
                     if (oid > 0)
                     {
@@ -2056,6 +2075,12 @@ namespace VCTBiz
                 while (listOid.Count > 0)
                 {
                     oid = listOid[0];
+                    // A line left out of the line section (no BSM or no shape) is passed over.
+                    if (!dicLine.ContainsKey(Math.Abs(oid)))
+                    {
+                        listOid.Remove(oid);
+                        continue;
+                    }
 
                     if (oid > 0)
                     {
@@ -2600,10 +2625,8 @@ namespace VCTBiz
                 if (this.m_strTmpDirectory.Length > 0)
                     strUserTemp = this.m_strTmpDirectory;
                 DateTime dt = DateTime.Now;
-                // The name is built from unpadded date and time parts. It is not unique within one
-                // second, and different times can produce the same string, for example 1/11 and
-                // 11/1.
-                string strWorkspaceName = dt.Year.ToString() + dt.Month + dt.Day + dt.Hour + dt.Minute + dt.Second + ".mdb";
+                // The name is built from the padded date and time down to the millisecond.
+                string strWorkspaceName = dt.ToString("yyyyMMddHHmmssfff") + ".mdb";
                 //create the workspace
                 pWorkspaceName = pWorkspaceFactory.Create(strUserTemp, strWorkspaceName, null, 0);
 
@@ -2638,9 +2661,8 @@ namespace VCTBiz
                 if (this.m_strTmpDirectory.Length > 0)
                     strUserTemp = this.m_strTmpDirectory;
                 DateTime dt = DateTime.Now;
-                // Same naming as the mdb variant. Two runs in the same second would try to create
-                // the same geodatabase and fail.
-                string strWorkspaceName = dt.Year.ToString() + dt.Month + dt.Day + dt.Hour + dt.Minute + dt.Second + ".gdb";
+                // Same naming as the mdb variant.
+                string strWorkspaceName = dt.ToString("yyyyMMddHHmmssfff") + ".gdb";
                 //create the workspace
                 pWorkspaceName = pWorkspaceFactory.Create(strUserTemp, strWorkspaceName, null, 0);
 
@@ -2862,6 +2884,10 @@ namespace VCTBiz
         {
             try
             {
+                // After a failed step the temp file writers may still be open.
+                if (m_AttrWriter != null) m_AttrWriter.Close();
+                if (m_PolygonWriter != null) m_PolygonWriter.Close();
+                if (m_ZJWriter != null) m_ZJWriter.Close();
                 if (m_VctWriter != null)
                 {
                     m_VctWriter.Close();

@@ -44,7 +44,7 @@ namespace VCTBiz.Tests
         }
 
         /// <summary>Writes DLJX and DLTB with AllPolyToLine false and checks that both polygons refer to the shared line.</summary>
-        private static void AssertPolygonsShareTheLine(string path, bool resetBSM, int lineCount)
+        private static VCTReader AssertPolygonsShareTheLine(string path, bool resetBSM, int lineCount)
         {
             IFeatureWorkspace ws = ImportAdjacent(path);
             Dictionary<string, IFeatureClass> classes = new Dictionary<string, IFeatureClass>();
@@ -56,6 +56,7 @@ namespace VCTBiz.Tests
             int shared = SharedLine(layout.LineLayers["2001040000"]);
             List<MyPolygon> polygons = layout.PolygonLayers["2001010100"].Values.ToList();
             Assert.Equal(new[] { -shared, shared }, polygons.Select(p => p.BsmList.Single(b => b == shared || b == -shared)).OrderBy(b => b).ToArray());
+            return layout;
         }
 
         [Fact]
@@ -74,6 +75,44 @@ namespace VCTBiz.Tests
                 .Replace("13,2001040000,1", "72582,2001040000,1\r\n14,2001040000,1")
                 .Replace("LineEnd", "14\r\n2001040000\r\n地类界线\r\n1\r\n2\r\n39500050.000000,3400050.000000\r\n39500150.000000,3400050.000000\r\nLineEnd"));
             AssertPolygonsShareTheLine(path, false, 4);
+        }
+
+        [Fact]
+        public void EightReferencesFillOneLineWithoutAStrayBreak()
+        {
+            // Line 12 split into seven, so the first polygon refers to eight lines.
+            string[] parts = { "39500100.000000,3400100.000000", "39500050.000000,3400100.000000", "39500000.000000,3400100.000000", "39500000.000000,3400075.000000", "39500000.000000,3400050.000000", "39500000.000000,3400000.000000", "39500050.000000,3400000.000000", "39500100.000000,3400000.000000" };
+            int[] bsms = { 12, 14, 15, 16, 17, 18, 19 };
+            string records = string.Concat(bsms.Select((b, i) => b + "\r\n2001040000\r\n地类界线\r\n1\r\n2\r\n" + parts[i] + "\r\n" + parts[i + 1] + "\r\n"));
+            string rows = string.Concat(bsms.Select(b => b + ",2001040000,1\r\n"));
+            string path = TestData.Variant("adjacent.vct", t => t
+                .Replace("12\r\n2001040000\r\n地类界线\r\n1\r\n4\r\n39500100.000000,3400100.000000\r\n39500000.000000,3400100.000000\r\n39500000.000000,3400000.000000\r\n39500100.000000,3400000.000000\r\n", records)
+                .Replace("12,2001040000,1\r\n", rows).Replace("2\r\n12,11", "8\r\n12,14,15,16,17,18,19,11"));
+            VCTReader layout = AssertPolygonsShareTheLine(path, true, 9);
+            Assert.Contains(8, layout.PolygonLayers["2001010100"].Values.Select(p => p.BsmList.Count));
+            // No line break is left behind the full line of eight.
+            Assert.DoesNotContain("\r" + System.Environment.NewLine, File.ReadAllText(layout.VctFile));
+        }
+
+        [Fact]
+        public void ALineWithoutBsmIsLeftOutOfThePolygonsOnly()
+        {
+            IFeatureWorkspace ws = ImportAdjacent(TestData.Sample("adjacent.vct"));
+            IFeatureClass dljx = ws.OpenFeatureClass("DLJX");
+            IFeatureBuffer shared = (IFeatureBuffer)Imported.ByBsm(ws, "DLJX", 11);
+            shared.set_Value(dljx.FindField("BSM"), System.DBNull.Value);
+            Dictionary<string, IFeatureClass> classes = new Dictionary<string, IFeatureClass>();
+            classes.Add("2001040000", dljx);
+            classes.Add("2001010100", ws.OpenFeatureClass("DLTB"));
+            string folder = TestData.NewFolder();
+            string path = Path.Combine(folder, "topo.vct");
+            Assert.True(new ClsVCTWriter(classes, path) { ResetBSM = false, AllPolyToLine = false, TemporaryDirectory = folder }.ExecuteWrite());
+
+            VCTReader layout = new VCTReader(path);
+            Assert.True(layout.ReadData());
+            Dictionary<int, MyPolygon> polygons = layout.PolygonLayers["2001010100"];
+            Assert.Equal(new[] { -12 }, polygons[21].BsmList);
+            Assert.Equal(new[] { -13 }, polygons[22].BsmList);
         }
 
         [Fact]

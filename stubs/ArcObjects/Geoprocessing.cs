@@ -120,6 +120,8 @@ namespace ESRI.ArcGIS.Geoprocessor
                     for (int i = 0; i < touch.NumGeometries; i++)
                     {
                         NtsGeometry part = touch.GetGeometryN(i);
+                        // A line that misses a boundary meets it in an empty geometry.
+                        if (part.IsEmpty) continue;
                         LineString shared = part as LineString;
                         foreach (Coordinate c in shared == null ? part.Coordinates : new[] { shared.StartPoint.Coordinate, shared.EndPoint.Coordinate })
                         {
