@@ -393,16 +393,19 @@ namespace VCTBiz
             //读取Head段
             if (!ReadVCTHead())
             {
+                if (m_StreamReader != null) m_StreamReader.Close();
                 return new List<MyLayer>();
             }
             //读取要素编码表
             if (!ReadVCTFeatureCode())
             {
+                if (m_StreamReader != null) m_StreamReader.Close();
                 return new List<MyLayer>();
             }
             //获取图层属性段信息
             if (!ReadVCTTableStruct())
             {
+                if (m_StreamReader != null) m_StreamReader.Close();
                 return new List<MyLayer>();
             }
 
@@ -663,7 +666,9 @@ namespace VCTBiz
             try
             {
                 // The file is decoded as GB2312. Layer names and annotation text are read with
-                // this encoding.
+                // this encoding. A stream opened by an earlier Init is closed first.
+                if (m_StreamReader != null)
+                    m_StreamReader.Close();
                 m_StreamReader = new StreamReader(this.VctFile, Encoding.GetEncoding("GB2312"));
                 m_LayerStructs = new Dictionary<string, MyLayer>();
                 m_PointLayers = new Dictionary<string, Dictionary<int, MyPoint>>();

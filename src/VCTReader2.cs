@@ -467,6 +467,7 @@ namespace VCTBiz
             m_PrimReader.Open();
             if (!this.ReadData())
             {
+                ClearResource();
                 return false;
             }
 
@@ -489,12 +490,14 @@ namespace VCTBiz
             //注记图层不写属性
             if (!this.ReadVCTAttribute())
             {
+                ClearResource();
                 return false;
             }
             TimeSpan ts = DateTime.Now - last;
             //先数矢量，然后导注记 还按原来导入
             if (!ExportAnnosClass(Workspace, ConfigKeywords))
             {
+                ClearResource();
                 return false;
             }
             ClearResource();
@@ -559,6 +562,9 @@ namespace VCTBiz
         {
             try
             {
+                // Readers opened by an earlier Init are closed first.
+                if (m_PrimReader != null) m_PrimReader.Close();
+                if (m_SecondReader != null) m_SecondReader.Close();
                 m_PrimReader = new VCTTextReader(VctFile);
                 m_PrimReader.Open();
 
@@ -2989,7 +2995,7 @@ namespace VCTBiz
                     //不存在则新创建
                     if (!exist)
                     {
-                        pFCNew = CreateFeatureClass(pFWS, pFDS, pFields, LayerName, "Shape", "", ref errMsg);
+                        pFCNew = CreateFeatureClass(pFWS, pFDS, pFields, LayerName, "Shape", m_ConfigKeywords, ref errMsg);
                         if (pFCNew == null)
                         {
                             LogMsg("删除图层:" + LayerAlias + " 失败:" + errMsg, enumReportType.rtError);
@@ -3012,7 +3018,7 @@ namespace VCTBiz
                                     LogMsg("删除图层:" + LayerAlias + " 失败:" + errMsg, enumReportType.rtError);
                                     return null;
                                 }
-                                pFCNew = CreateFeatureClass(pFWS, pFDS, pFields, LayerName, "Shape", "", ref errMsg);
+                                pFCNew = CreateFeatureClass(pFWS, pFDS, pFields, LayerName, "Shape", m_ConfigKeywords, ref errMsg);
                                 if (pFCNew == null)
                                 {
                                     LogMsg("创建图层:" + LayerAlias + " 失败:" + errMsg, enumReportType.rtError);
@@ -3916,7 +3922,7 @@ namespace VCTBiz
                 }
                 pPointFieldsEdit.AddField(pField);
 
-                pField = CreateShapeField("Shape", type, m_SpatialRef);
+                pField = CreateShapeField("Shape", type, m_ExportSpatialRef != null ? m_ExportSpatialRef : m_SpatialRef);
                 if (pField == null)
                 {
                     return null;
@@ -4229,6 +4235,11 @@ namespace VCTBiz
                 {
                     m_PrimReader.Close();
                     m_PrimReader = null;
+                }
+                if (m_SecondReader != null)
+                {
+                    m_SecondReader.Close();
+                    m_SecondReader = null;
                 }
                 m_PointLayers.Clear();
                 m_PolygonLayers.Clear();

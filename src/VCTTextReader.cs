@@ -26,14 +26,14 @@ namespace VCTBiz
         /// </summary>
         public void Open()
         {
-            // Reopening restarts reading from the first line, but CurrentPosition is not reset
-            // here.
+            // Reopening restarts reading from the first line, and the line count with it.
             if (m_StreamReader != null)
             {
                 m_StreamReader.Close();
                 m_StreamReader.Dispose();
             }
             m_StreamReader = new System.IO.StreamReader(VctFile, System.Text.Encoding.GetEncoding("GB2312"));
+            CurrentPosition = 0;
         }
 
         /// <summary>
@@ -88,18 +88,17 @@ namespace VCTBiz
         /// <returns>读取成功，返回真；否则返回假</returns>
         public bool ReadToLine(out string line, int linePosition)
         {
-            while ((line = m_StreamReader.ReadLine()) != null)
+            line = "";
+            // The lines before linePosition are consumed, so the next read returns line
+            // linePosition. The last line consumed is returned; end of file first gives false.
+            while (CurrentPosition < linePosition - 1)
             {
-                // Only non-blank lines before linePosition are returned; lines at or past it are
-                // consumed and dropped until end of file.
-                if ((++CurrentPosition) < linePosition)
-                {
-                    line = line.Trim();
-                    if (line.Length != 0)
-                        return true;
-                }
+                if ((line = m_StreamReader.ReadLine()) == null)
+                    return false;
+                CurrentPosition++;
+                line = line.Trim();
             }
-            return false;
+            return true;
         }
 
         /// <summary>

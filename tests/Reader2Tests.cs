@@ -46,6 +46,29 @@ namespace VCTBiz.Tests
         }
 
         [Fact]
+        public void ExeAfterReadLayersImportsTheSample()
+        {
+            IFeatureWorkspace ws = TestData.NewWorkspace();
+            VCTReader2 reader = new VCTReader2(TestData.Sample("sample2.vct")) { Workspace = ws };
+            Assert.Equal(4, reader.ReadLayers().Count);
+            Assert.True(reader.Exe());
+            AssertSample2(ws);
+        }
+
+        [Fact]
+        public void ClassesInADatasetTakeTheExportReference()
+        {
+            IFeatureWorkspace ws = TestData.NewWorkspace();
+            ISpatialReference export = new SpatialReferenceEnvironmentClass().CreateProjectedCoordinateSystem((int)esriSRProjCS4Type.esriSRProjCS_Xian1980_3_Degree_GK_CM_117E);
+            VCTReader2 reader = new VCTReader2(TestData.Sample("sample2.vct")) { Workspace = ws, FeatureDataset = "BASE", ExportSpatialRef = export };
+            Assert.True(reader.Exe());
+            IFeatureClass dltb = ws.OpenFeatureClass("DLTB");
+            Assert.Equal("BASE", dltb.FeatureDataset.Name);
+            Assert.Same(export, ((IGeoDataset)dltb).SpatialReference);
+            Assert.Same(export, Imported.ByBsm(ws, "DLTB", 21).Shape.SpatialReference);
+        }
+
+        [Fact]
         public void PositionScanCountsBlankLines()
         {
             // Blank lines after the PointBegin marker and before the first attribute table.
