@@ -1169,6 +1169,8 @@ namespace VCTBiz
                             if (!m_DicJBNTBHQ.ContainsKey(bsm))
                                 m_DicJBNTBHQ.Add(bsm, oPolygon);
                             break;
+                        // Both feature codes share one polygon dictionary, as in ReadVCTLine.
+                        case "2005010200":
                         case "2005010300":
                             if (!m_DicJBNTBHPK.ContainsKey(bsm))
                                 m_DicJBNTBHPK.Add(bsm, oPolygon);
@@ -3610,6 +3612,7 @@ namespace VCTBiz
 
                 IWorkspaceEdit pWE = null;
                 bool startEdit=false;
+                bool startSession = false;
                 try
                 {
  
@@ -3622,6 +3625,7 @@ namespace VCTBiz
                         if (!pWE.IsBeingEdited())
                         {
                             pWE.StartEditing(false);
+                            startSession = true;
                         }
                         pWE.StartEditOperation();
 
@@ -3649,10 +3653,10 @@ namespace VCTBiz
                         if (startEdit)
                         {
                             pWE.StopEditOperation();
-                            // The session is stopped and saved only if this method started the
-                            // edit operation. It is stopped even when the workspace was already
-                            // being edited before this call.
-                            pWE.StopEditing(true);
+                            // The session is stopped and saved only if this method started it; a
+                            // caller's own session stays open.
+                            if (startSession)
+                                pWE.StopEditing(true);
                         }
                     }
                 }

@@ -157,7 +157,7 @@ namespace VCTBiz
                 if (Canceled) return false;
 
                 //导入数据
-                ExecuteExport();
+                if (!ExecuteExport()) return false;
                 TimeSpan UseTime = DateTime.Now - Tick1;
 
             }

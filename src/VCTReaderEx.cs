@@ -109,9 +109,11 @@ namespace VCTBiz
                     sb.Append(")");
                     try
                     {
+                        // A table left over in an existing temp.mdb is dropped first, so its rows
+                        // do not mix with this import's; a missing table fails the drop.
+                        cmd.CommandText = "drop table " + QuoteName(tb.AttriName);
+                        try { cmd.ExecuteNonQuery(); } catch { }
                         cmd.CommandText = sb.ToString();
-                        // A table that cannot be created, for example one left over in an existing
-                        // temp.mdb, is ignored. Inserts into it then succeed or fail on their own.
                         cmd.ExecuteNonQuery();
                     }
                     catch
@@ -147,6 +149,8 @@ namespace VCTBiz
                     sb.Append(")");
                     try
                     {
+                        cmd.CommandText = "drop table " + QuoteName(l.LayerName + "_SHAPE");
+                        try { cmd.ExecuteNonQuery(); } catch { }
                         cmd.CommandText = sb.ToString();
                         cmd.ExecuteNonQuery();
                     }

@@ -41,6 +41,19 @@ namespace VCTBiz.Tests
         }
     
         [Fact]
+        public void ProtectionBlockPolygonsOfBothCodesAreBuilt()
+        {
+            // A JBNTBHPK layer (2005010300) whose polygons and boundary lines carry 2005010200.
+            string path = TestData.Variant("sample3.vct", t => t.Replace("DLTB", "JBNTBHPK")
+                .Replace("2001010100,地类图斑,Polygon", "2005010300,基本农田保护片,Polygon")
+                .Replace("2001010100\r\n地类图斑", "2005010200\r\n地类图斑").Replace("2001040000\r\n地类界线", "2005010200\r\n地类界线"));
+            IFeatureWorkspace ws = TestData.NewWorkspace();
+            Assert.True(new ClsVCTReader(path, ws).Exe(ws, ""));
+            Assert.Equal(10000.0, ((IArea)Imported.ByBsm(ws, "JBNTBHPK", 21).Shape).Area, 6);
+            Assert.Equal(110000.0, ((IArea)Imported.ByBsm(ws, "JBNTBHPK", 22).Shape).Area, 6);
+        }
+
+        [Fact]
         public void LayerNameMapRenamesAndSkipsLayers()
         {
             IFeatureWorkspace ws = TestData.NewWorkspace();

@@ -49,6 +49,11 @@ namespace VCTBiz.Tests
             Assert.Equal(new object[] { 402, 39510500.0, 4410500.0, "宋体", "255,0,0", "旱地" }, annos[1]);
             Assert.Empty(Rows("select * from [DLTB]"));
             Assert.Single(Rows("select * from sqlite_master where name = 'ZJ'"));
+
+            // A second load replaces the rows of the first.
+            Assert.True(new VCTReaderEx(TestData.Sample("sample.vct")).ReadData());
+            Assert.Equal(2, Rows("select * from [CLKZD_SHAPE]").Count);
+            Assert.Equal(4, Rows("select * from [DLTB_SHAPE]").Count);
         }
 
         [Fact]
