@@ -419,14 +419,14 @@ namespace VCTBiz
                         // one writes the field structure.
                         if (bHasZJ) continue;
                         strAttriName = "ZJ";
-                        WriteFields(strAttriName, m_dicYsdmFeatCls[strQuery] as IFeatureClass);
+                        WriteFields(strAttriName, m_dicYsdmFeatCls[strQuery]);
 
                         bHasZJ = true;
                     }
                     else
                     {
                         strAttriName = m_VCTHelper.YSDM2Lyr(strQuery);
-                        WriteFields(strAttriName, m_dicYsdmFeatCls[strQuery] as IFeatureClass);
+                        WriteFields(strAttriName, m_dicYsdmFeatCls[strQuery]);
                     }
 
 
@@ -460,7 +460,7 @@ namespace VCTBiz
                 foreach (string s in m_VCTHelper.YSDMOfPoint)
                 {
                     if (m_dicYsdmFeatCls.ContainsKey(s))
-                        writepoint(s, m_dicYsdmFeatCls[s] as IFeatureClass);
+                        writepoint(s, m_dicYsdmFeatCls[s]);
                 }
 
                 WriteLine("PointEnd");
@@ -486,7 +486,7 @@ namespace VCTBiz
                 foreach (string s in m_VCTHelper.YSDMOfLine)
                 {
                     if (m_dicYsdmFeatCls.ContainsKey(s))
-                        writepolyline(s, m_dicYsdmFeatCls[s] as IFeatureClass);
+                        writepolyline(s, m_dicYsdmFeatCls[s]);
 
                 }
 
@@ -518,69 +518,69 @@ namespace VCTBiz
             if (m_dicYsdmFeatCls.ContainsKey("1000780000"))
             {
                 if (m_bAllPolyToLine && m_bCreateTopoLine)
-                    TopoProcess("1000780000", m_dicYsdmFeatCls["1000780000"] as IFeatureClass, "pdtjx");
+                    TopoProcess("1000780000", m_dicYsdmFeatCls["1000780000"], "pdtjx");
                 else//按地物分解，面层次导出
-                    write_pdt_kfyq_jbnt("1000780000", (m_dicYsdmFeatCls["1000780000"] as IFeatureClass));
+                    write_pdt_kfyq_jbnt("1000780000", m_dicYsdmFeatCls["1000780000"]);
             }
             //编辑地类成线
             if (m_dicYsdmFeatCls.ContainsKey("2099010000"))
             {
                 if (this.m_bAllPolyToLine && m_bCreateTopoLine)
-                    TopoProcess("2099010000", m_dicYsdmFeatCls["2099010000"] as IFeatureClass, "kfyqjx");
+                    TopoProcess("2099010000", m_dicYsdmFeatCls["2099010000"], "kfyqjx");
                 else//按地物分解，面层次导出
-                    write_pdt_kfyq_jbnt("2099010000", (m_dicYsdmFeatCls["2099010000"] as IFeatureClass));
+                    write_pdt_kfyq_jbnt("2099010000", m_dicYsdmFeatCls["2099010000"]);
             }
             //补划图斑
             if (m_dicYsdmFeatCls.ContainsKey("2005010400"))
             {
                 if (m_bAllPolyToLine && m_bCreateTopoLine)
-                    TopoProcess("2005010400", m_dicYsdmFeatCls["2005010400"] as IFeatureClass, "bhtbjx");
+                    TopoProcess("2005010400", m_dicYsdmFeatCls["2005010400"], "bhtbjx");
 
                 else//按地物分解，往外套其他图斑 
-                    write_pdt_kfyq_jbnt("2005010400", (m_dicYsdmFeatCls["2005010400"] as IFeatureClass));
+                    write_pdt_kfyq_jbnt("2005010400", m_dicYsdmFeatCls["2005010400"]);
             }
             //补划坡
             if (m_dicYsdmFeatCls.ContainsKey("2005010200"))
             {
                 if (m_bAllPolyToLine && m_bCreateTopoLine)
-                    TopoProcess("2005010200", m_dicYsdmFeatCls["2005010200"] as IFeatureClass, "bhpjx");
+                    TopoProcess("2005010200", m_dicYsdmFeatCls["2005010200"], "bhpjx");
 
                 else//按地物分解，往外套其他图斑 
-                    write_pdt_kfyq_jbnt("2005010200", (m_dicYsdmFeatCls["2005010200"] as IFeatureClass));
+                    write_pdt_kfyq_jbnt("2005010200", m_dicYsdmFeatCls["2005010200"]);
             }
             //补划块
             if (m_dicYsdmFeatCls.ContainsKey("2005010300"))
             {
                 if (m_bAllPolyToLine && m_bCreateTopoLine)
-                    TopoProcess("2005010300", m_dicYsdmFeatCls["2005010300"] as IFeatureClass, "bhkjx");
+                    TopoProcess("2005010300", m_dicYsdmFeatCls["2005010300"], "bhkjx");
 
                 else//按地物分解，往外套其他图斑 
-                    write_pdt_kfyq_jbnt("2005010300", (m_dicYsdmFeatCls["2005010300"] as IFeatureClass));
+                    write_pdt_kfyq_jbnt("2005010300", m_dicYsdmFeatCls["2005010300"]);
             }
             //补划权
             if (m_dicYsdmFeatCls.ContainsKey("2005010100"))
             {
                 if (m_bAllPolyToLine && m_bCreateTopoLine)
-                    TopoProcess("2005010100", m_dicYsdmFeatCls["2005010100"] as IFeatureClass, "bhqjx");
+                    TopoProcess("2005010100", m_dicYsdmFeatCls["2005010100"], "bhqjx");
                 else//按地物分解，往外套其他图斑 
-                    write_pdt_kfyq_jbnt("2005010100", (m_dicYsdmFeatCls["2005010100"] as IFeatureClass));
+                    write_pdt_kfyq_jbnt("2005010100", m_dicYsdmFeatCls["2005010100"]);
 
             }
             if (m_dicYsdmFeatCls.ContainsKey("1000600100"))
             {
                 if (m_bAllPolyToLine)
-                    write_pdt_kfyq_jbnt("1000600100", (m_dicYsdmFeatCls["1000600100"] as IFeatureClass));
+                    write_pdt_kfyq_jbnt("1000600100", m_dicYsdmFeatCls["1000600100"]);
             }
 
             if (m_dicYsdmFeatCls.ContainsKey("2001010100"))
             {
                 if (m_bAllPolyToLine)
-                    write_pdt_kfyq_jbnt("2001010100", (m_dicYsdmFeatCls["2001010100"] as IFeatureClass));
+                    write_pdt_kfyq_jbnt("2001010100", m_dicYsdmFeatCls["2001010100"]);
             }
             if (m_dicYsdmFeatCls.ContainsKey("2006010100"))
             {
                 if (m_bAllPolyToLine)
-                    write_pdt_kfyq_jbnt("2006010100", (m_dicYsdmFeatCls["2006010100"] as IFeatureClass));
+                    write_pdt_kfyq_jbnt("2006010100", m_dicYsdmFeatCls["2006010100"]);
             }
 
             // Everything above is still inside the line section. Polygon bodies come later, either
@@ -601,11 +601,11 @@ namespace VCTBiz
             if (!m_bAllPolyToLine)
             {//行政区划、地类图斑、宗地按界线拓扑成面
                 if (m_dicYsdmFeatCls.ContainsKey("1000600100"))
-                    writepolygon("1000600100", (m_dicYsdmFeatCls["1000600100"] as IFeatureClass));
+                    writepolygon("1000600100", m_dicYsdmFeatCls["1000600100"]);
                 if (m_dicYsdmFeatCls.ContainsKey("2001010100"))
-                    writepolygon("2001010100", (m_dicYsdmFeatCls["2001010100"] as IFeatureClass));
+                    writepolygon("2001010100", m_dicYsdmFeatCls["2001010100"]);
                 if (m_dicYsdmFeatCls.ContainsKey("2006010100"))
-                    writepolygon("2006010100", (m_dicYsdmFeatCls["2006010100"] as IFeatureClass));
+                    writepolygon("2006010100", m_dicYsdmFeatCls["2006010100"]);
             }
 
             if (m_dicDLJX != null)
@@ -632,7 +632,7 @@ namespace VCTBiz
             foreach (string s in m_VCTHelper.YSDMOfAnno)
             {
                 if (m_dicYsdmFeatCls.ContainsKey(s))
-                    writeannotation(s, m_dicYsdmFeatCls[s] as IFeatureClass);
+                    writeannotation(s, m_dicYsdmFeatCls[s]);
 
             }
             WriteLine("AnnotationEnd");
@@ -688,10 +688,9 @@ namespace VCTBiz
 
         private bool writepoint(string ysdm, IFeatureClass pPointClass)//点
         {
-            string strQueryType = m_VCTHelper.YSDM2LyrType(ysdm);
             string strLayerName = m_VCTHelper.YSDM2Lyr(ysdm);
             string strLayerNameCHS = m_VCTHelper.YSDM2LyrCHS(ysdm);
-            string[] arrFileds = m_VCTHelper.Lyr2Fields(strLayerName) as string[];
+            string[] arrFileds = m_VCTHelper.Lyr2Fields(strLayerName);
 
             LogMsg("正在导出" + strLayerNameCHS);
 
@@ -785,10 +784,9 @@ namespace VCTBiz
 
         private bool writepolyline(string ysdm, IFeatureClass pLineClass)//没有机制保证线文件中标识码的唯一性
         {
-            string strQueryType = m_VCTHelper.YSDM2LyrType(ysdm);
             string strLayerName = m_VCTHelper.YSDM2Lyr(ysdm);
             string strLayerNameCHS = m_VCTHelper.YSDM2LyrCHS(ysdm);
-            string[] arrFileds = m_VCTHelper.Lyr2Fields(strLayerName) as string[];
+            string[] arrFileds = m_VCTHelper.Lyr2Fields(strLayerName);
 
             try
             {
@@ -849,7 +847,7 @@ namespace VCTBiz
                         if (pLine == null || pLine.IsEmpty)
                         {
                             nError++;
-                            if (nError < 30)
+                            if (nError < MaxErrCount)
                                 LogMsg(string.Format("图形为空,标识码{0}", nBsm));
                             continue;
                         }
@@ -876,26 +874,26 @@ namespace VCTBiz
                 }
                 else if (ysdm == "2001040000")
                 {
-                    IFeatureClass pNewClass = m_dicYsdmFeatCls[ysdm] as IFeatureClass;
+                    IFeatureClass pNewClass = m_dicYsdmFeatCls[ysdm];
                     int nLineCount = pNewClass.FeatureCount(null);
                     m_dicDLJX = new Dictionary<int, LineFeat>(nLineCount);
                     InitLineClass(ysdm, pNewClass, ref m_dicDLJX);
                 }
                 else if (ysdm == "1000600200")
                 {
-                    IFeatureClass pNewClass = m_dicYsdmFeatCls[ysdm] as IFeatureClass;
+                    IFeatureClass pNewClass = m_dicYsdmFeatCls[ysdm];
                     int nLineCount = pNewClass.FeatureCount(null);
 
                     m_dicXZQJX = new Dictionary<int, LineFeat>(nLineCount);
-                    InitLineClass(ysdm, m_dicYsdmFeatCls[ysdm] as IFeatureClass, ref m_dicXZQJX);
+                    InitLineClass(ysdm, m_dicYsdmFeatCls[ysdm], ref m_dicXZQJX);
 
                 }
                 else if (ysdm == "2006020100")
                 {
-                    IFeatureClass pNewClass = m_dicYsdmFeatCls[ysdm] as IFeatureClass;
+                    IFeatureClass pNewClass = m_dicYsdmFeatCls[ysdm];
                     int nLineCount = pNewClass.FeatureCount(null);
                     m_dicJZX = new Dictionary<int, LineFeat>(nLineCount);
-                    InitLineClass(ysdm, m_dicYsdmFeatCls[ysdm] as IFeatureClass, ref m_dicJZX);
+                    InitLineClass(ysdm, m_dicYsdmFeatCls[ysdm], ref m_dicJZX);
                 }
 
                 this.Flush();
@@ -918,7 +916,7 @@ namespace VCTBiz
             {
                 if (m_dicYsdmFeatCls.ContainsKey("2001040000"))//地面地类界线
                 {
-                    TopoProcess("2001040000", "2001010100", m_dicYsdmFeatCls["2001040000"] as IFeatureClass, pPolyClass, "TBJX");
+                    TopoProcess("2001040000", "2001010100", m_dicYsdmFeatCls["2001040000"], pPolyClass, "TBJX");
                 }
                 else
                 {
@@ -930,7 +928,7 @@ namespace VCTBiz
             {
                 if (m_dicYsdmFeatCls.ContainsKey("2006020100"))//界址线
                 {
-                    TopoProcess("2006020100", "2006010100", (m_dicYsdmFeatCls["2006020100"] as IFeatureClass), pPolyClass, "ZDJX");
+                    TopoProcess("2006020100", "2006010100", m_dicYsdmFeatCls["2006020100"], pPolyClass, "ZDJX");
                 }
                 else
                 {
@@ -942,7 +940,7 @@ namespace VCTBiz
             {
                 if (m_dicYsdmFeatCls.ContainsKey("1000600200"))
                 {
-                    TopoProcess("1000600200", "1000600100", (m_dicYsdmFeatCls["1000600200"] as IFeatureClass), pPolyClass, "XZJX");
+                    TopoProcess("1000600200", "1000600100", m_dicYsdmFeatCls["1000600200"], pPolyClass, "XZJX");
                 }
                 else
                 {
@@ -956,11 +954,9 @@ namespace VCTBiz
         //导出注记
         private bool writeannotation(string ysdm, IFeatureClass pAnnotationClass)
         {
-            string strQueryType = m_VCTHelper.YSDM2LyrType(ysdm);
-            string strLayerName = m_VCTHelper.YSDM2Lyr(ysdm);
             string strLayerNameCHS = m_VCTHelper.YSDM2LyrCHS(ysdm);
             LogMsg("正在导出" + strLayerNameCHS);
-            string[] arrFileds = m_VCTHelper.Lyr2Fields("ZJ") as string[];
+            string[] arrFileds = m_VCTHelper.Lyr2Fields("ZJ");
             IFeatureCursor pCursor = null;
             try
             {
@@ -1045,8 +1041,7 @@ namespace VCTBiz
                     WriteLine(pFont.Name);
 
                     pRgb = pTextSymbol.Color as IRgbColor;
-                    // The fifth format argument is never referenced, so only R,G,B is written.
-                    WriteLine(string.Format("{0}{1}{2}{1}{3}", pRgb.Red, m_sSeparator, pRgb.Green, pRgb.Blue, m_sSeparator));
+                    WriteLine(string.Format("{0}{1}{2}{1}{3}", pRgb.Red, m_sSeparator, pRgb.Green, pRgb.Blue));
                     if (pFont.Bold)
                         Bold = "700";
                     else
@@ -1092,13 +1087,12 @@ namespace VCTBiz
         //编辑地类、用途扩区面、预留地等面层次，不做分解，每个环单独成线
         bool write_pdt_kfyq_jbnt(string ysdm, IFeatureClass pDelPolygonClass)//处理地类图斑，土地权属等图斑文件
         {
-            string strQueryType = m_VCTHelper.YSDM2LyrType(ysdm);
             string strLayerName = m_VCTHelper.YSDM2Lyr(ysdm);
             string strLayerNameCHS = m_VCTHelper.YSDM2LyrCHS(ysdm);
             LogMsg("正在导出" + strLayerNameCHS);
             try
             {
-                string[] arrPolyFileds = m_VCTHelper.Lyr2Fields(strLayerName) as string[];
+                string[] arrPolyFileds = m_VCTHelper.Lyr2Fields(strLayerName);
                 IList<int> listFieldIndex = new List<int>();
                 for (int i = 0; i < arrPolyFileds.GetLength(0); i++)
                 {
@@ -1372,8 +1366,6 @@ namespace VCTBiz
 
         private void InitLineClassSpecial(string polyYSDM, IFeatureClass pOutputClass, ref IDictionary<int, IList<int>> dic, ref IDictionary<int, LineFeat> dicLineFeat)
         {
-            string strQueryType = m_VCTHelper.YSDM2LyrType(polyYSDM);
-            string strLayerName = m_VCTHelper.YSDM2Lyr(polyYSDM);
             string strLayerNameCHS = m_VCTHelper.YSDM2LyrCHS(polyYSDM);
 
             try
@@ -1487,14 +1479,13 @@ namespace VCTBiz
 
         private bool InitLineClass(string ysdm, IFeatureClass pLineClass, ref IDictionary<int, LineFeat> dic)
         {
-            string strQueryType = m_VCTHelper.YSDM2LyrType(ysdm);
             string strLayerName = m_VCTHelper.YSDM2Lyr(ysdm);
             string strLayerNameCHS = m_VCTHelper.YSDM2LyrCHS(ysdm);
             LogMsg("正在导出" + strLayerNameCHS);
 
             try
             {
-                string[] arrFileds = m_VCTHelper.Lyr2Fields(strLayerName) as string[];
+                string[] arrFileds = m_VCTHelper.Lyr2Fields(strLayerName);
                 IList<int> listFieldIndex = new List<int>();
 
                 for (int i = 0; i < arrFileds.GetLength(0); i++)
@@ -1629,14 +1620,13 @@ namespace VCTBiz
 
         private bool InitPolyClassSpecial(string ysdm, IFeatureClass pfeatureclass, ref IDictionary<int, IList<int>> dic, ref IDictionary<int, LineFeat> dicLineFeat)
         {
-            string strQueryType = m_VCTHelper.YSDM2LyrType(ysdm);
             string strLayerName = m_VCTHelper.YSDM2Lyr(ysdm);
             string strLayerNameCHS = m_VCTHelper.YSDM2LyrCHS(ysdm);
             LogMsg("正在导出" + strLayerNameCHS);
 
             try
             {
-                string[] arrFields = m_VCTHelper.Lyr2Fields(strLayerName) as string[];
+                string[] arrFields = m_VCTHelper.Lyr2Fields(strLayerName);
                 IList<int> listFieldIndex = new List<int>();
 
                 for (int i = 0; i < arrFields.GetLength(0); i++)
@@ -1775,13 +1765,12 @@ namespace VCTBiz
             //处理地类图斑等图斑文件
             //对于面要素类中的每一个多边形,根据其OID在线要素找到对应的线集合,按线首尾相连成面
 
-            string strQueryType = m_VCTHelper.YSDM2LyrType(ysdm);
             string strLayerName = m_VCTHelper.YSDM2Lyr(ysdm);
             string strLayerNameCHS = m_VCTHelper.YSDM2LyrCHS(ysdm);
             LogMsg("正在导出" + strLayerNameCHS);
             try
             {
-                string[] arrFields = m_VCTHelper.Lyr2Fields(strLayerName) as string[];
+                string[] arrFields = m_VCTHelper.Lyr2Fields(strLayerName);
                 IList<int> listFieldIndex = new List<int>();
 
                 for (int i = 0; i < arrFields.GetLength(0); i++)
@@ -2384,17 +2373,14 @@ namespace VCTBiz
                     // returns -1 and that side is ignored.
                     if (pField.Name.ToUpper().StartsWith("LEFT_"))
                     {
-                        string name = pField.Name;
                         nIdxLeft = i;
                     }
                     else if (pField.Name.ToUpper().StartsWith("RIGHT_"))
                     {
-                        string name = pField.Name;
                         nIdxRight = i;
                     }
                     else if (pField.Name.ToUpper().StartsWith("FID_"))
                     {
-                        string name = pField.Name;
                         nIdxOID = i;
                     }
                 }
@@ -2525,7 +2511,7 @@ namespace VCTBiz
             try
             {
                 string strFilepath = pWorkspace.PathName;
-                ESRI.ArcGIS.DataManagementTools.PolygonToLine pPo2Lin = new ESRI.ArcGIS.DataManagementTools.PolygonToLine() as ESRI.ArcGIS.DataManagementTools.PolygonToLine;
+                ESRI.ArcGIS.DataManagementTools.PolygonToLine pPo2Lin = new ESRI.ArcGIS.DataManagementTools.PolygonToLine();
                 ESRI.ArcGIS.Geoprocessor.Geoprocessor pGP = new ESRI.ArcGIS.Geoprocessor.Geoprocessor();
 
                 pPo2Lin.in_features = strSrcFullPath;
@@ -2555,7 +2541,7 @@ namespace VCTBiz
         {
             try
             {
-                ESRI.ArcGIS.AnalysisTools.Identity pIdentity = new ESRI.ArcGIS.AnalysisTools.Identity() as ESRI.ArcGIS.AnalysisTools.Identity;
+                ESRI.ArcGIS.AnalysisTools.Identity pIdentity = new ESRI.ArcGIS.AnalysisTools.Identity();
                 ESRI.ArcGIS.Geoprocessor.Geoprocessor pGP = new ESRI.ArcGIS.Geoprocessor.Geoprocessor();
                 pIdentity.in_features = linepath;//line
                 pIdentity.identity_features = polypath;//poly
@@ -2582,7 +2568,7 @@ namespace VCTBiz
         {
             try
             {
-                ESRI.ArcGIS.AnalysisTools.Identity pIdentity = new ESRI.ArcGIS.AnalysisTools.Identity() as ESRI.ArcGIS.AnalysisTools.Identity;
+                ESRI.ArcGIS.AnalysisTools.Identity pIdentity = new ESRI.ArcGIS.AnalysisTools.Identity();
                 ESRI.ArcGIS.Geoprocessor.Geoprocessor pGP = new ESRI.ArcGIS.Geoprocessor.Geoprocessor();
                 pIdentity.in_features = pLineClass;//line
                 pIdentity.identity_features = pPolyClass;//poly
@@ -2711,7 +2697,7 @@ namespace VCTBiz
                 int nFldsLength = 0;
                 string strCur = string.Empty;
                 string strOutput = string.Empty;
-                string[] wtfieldArray = m_VCTHelper.Lyr2Fields(strAttriName) as string[];
+                string[] wtfieldArray = m_VCTHelper.Lyr2Fields(strAttriName);
 
                 if (wtfieldArray != null)
                 {
