@@ -154,7 +154,7 @@ namespace VCTBiz
             }
         }
         double m_Tolerance = 0.01; //和高斯投影有关 0.0000000001
-        double m_SearchRadium = 0.001;//和高斯投影有关 1
+        double m_SearchRadius = 0.001;//和高斯投影有关 1
         #endregion
 
         #region By Main
@@ -315,14 +315,14 @@ namespace VCTBiz
                     strMeridian = ((int)pProjectCoordinateSys.get_CentralMeridian(true)).ToString();
 
                     m_Tolerance = 0.01;
-                    m_SearchRadium = 1;
+                    m_SearchRadius = 1;
 
                 }
                 else if (pSpatialReference is IGeographicCoordinateSystem)
                 {
                     Unit = "D";
                     m_Tolerance = 0.0000000001;
-                    m_SearchRadium = 0.001;
+                    m_SearchRadius = 0.001;
                 }
 
                 DateTime dt = DateTime.Now;
@@ -404,16 +404,16 @@ namespace VCTBiz
             try
             {
                 bool bHasZJ = false;
-                string strLabeType = string.Empty;
+                string strLayerType = string.Empty;
                 string strAttriName = string.Empty;
                 LogMsg("正在导出TableStructBegin部分");
                 WriteLine("TableStructureBegin");
 
                 foreach (string strQuery in m_dicYsdmFeatCls.Keys)
                 {
-                    strLabeType = m_VCTHelper.YSDM2LyrType(strQuery);
+                    strLayerType = m_VCTHelper.YSDM2LyrType(strQuery);
 
-                    if (strLabeType == "Annotation")
+                    if (strLayerType == "Annotation")
                     {
                         // All annotation layers share one ZJ table definition, so only the first
                         // one writes the field structure.
@@ -690,7 +690,7 @@ namespace VCTBiz
         {
             string strLayerName = m_VCTHelper.YSDM2Lyr(ysdm);
             string strLayerNameCHS = m_VCTHelper.YSDM2LyrCHS(ysdm);
-            string[] arrFileds = m_VCTHelper.Lyr2Fields(strLayerName);
+            string[] arrFields = m_VCTHelper.Lyr2Fields(strLayerName);
 
             LogMsg("正在导出" + strLayerNameCHS);
 
@@ -700,9 +700,9 @@ namespace VCTBiz
             {
                 IList<int> listFieldIndex = new List<int>();
 
-                for (int i = 0; i < arrFileds.GetLength(0); i++)
+                for (int i = 0; i < arrFields.GetLength(0); i++)
                 {
-                    listFieldIndex.Add(pPointClass.FindField(arrFileds[i]));
+                    listFieldIndex.Add(pPointClass.FindField(arrFields[i]));
                 }
                 int nLength = listFieldIndex.Count;
 
@@ -717,7 +717,7 @@ namespace VCTBiz
                 IFeatureCursor pCursor = pPointClass.Search(null, true);
                 IFeature pFeature = null;
                 int nError = 0;
-                int nErrorIgorned = 0;
+                int nErrorIgnored = 0;
                 while ((pFeature = pCursor.NextFeature()) != null)
                 {
                     string sAttri = string.Empty;
@@ -741,8 +741,8 @@ namespace VCTBiz
                     // attribute line is never written.
                     if (nBsm <= 0)
                     {
-                        nErrorIgorned++;
-                        if (nErrorIgorned <= MaxErrCount)
+                        nErrorIgnored++;
+                        if (nErrorIgnored <= MaxErrCount)
                             LogMsg("标识码为空");
 
                         continue;
@@ -786,7 +786,7 @@ namespace VCTBiz
         {
             string strLayerName = m_VCTHelper.YSDM2Lyr(ysdm);
             string strLayerNameCHS = m_VCTHelper.YSDM2LyrCHS(ysdm);
-            string[] arrFileds = m_VCTHelper.Lyr2Fields(strLayerName);
+            string[] arrFields = m_VCTHelper.Lyr2Fields(strLayerName);
 
             try
             {
@@ -797,9 +797,9 @@ namespace VCTBiz
                     LogMsg("正在导出" + strLayerNameCHS);
                     IList<int> listFieldIndex = new List<int>();
 
-                    for (int i = 0; i < arrFileds.GetLength(0); i++)
+                    for (int i = 0; i < arrFields.GetLength(0); i++)
                     {
-                        listFieldIndex.Add(pLineClass.FindField(arrFileds[i]));
+                        listFieldIndex.Add(pLineClass.FindField(arrFields[i]));
                     }
                     int nLength = listFieldIndex.Count;
 
@@ -956,15 +956,15 @@ namespace VCTBiz
         {
             string strLayerNameCHS = m_VCTHelper.YSDM2LyrCHS(ysdm);
             LogMsg("正在导出" + strLayerNameCHS);
-            string[] arrFileds = m_VCTHelper.Lyr2Fields("ZJ");
+            string[] arrFields = m_VCTHelper.Lyr2Fields("ZJ");
             IFeatureCursor pCursor = null;
             try
             {
                 IList<int> listFieldIndex = new List<int>();
 
-                for (int i = 0; i < arrFileds.GetLength(0); i++)
+                for (int i = 0; i < arrFields.GetLength(0); i++)
                 {
-                    listFieldIndex.Add(pAnnotationClass.FindField(arrFileds[i]));
+                    listFieldIndex.Add(pAnnotationClass.FindField(arrFields[i]));
                 }
                 int nLength = listFieldIndex.Count;
 
@@ -986,7 +986,7 @@ namespace VCTBiz
                 string Underline = "F";
                 string strFontSize = "8";
                 string strCharSpacing = "100";
-                string strFontColor = "";
+                string strAnnoText = "";
                 double xPoint = 0;
                 double yPoint = 0;
                 double angleValue = 0;
@@ -1062,8 +1062,8 @@ namespace VCTBiz
                     WriteLine(strFontSize);
                     strCharSpacing = pFeature.get_Value(nCharSpacingColNum).ToString();
                     WriteLine(strCharSpacing);
-                    strFontColor = txtEle.Text;
-                    WriteLine(strFontColor);
+                    strAnnoText = txtEle.Text;
+                    WriteLine(strAnnoText);
                     WriteLine("1");
                     angleValue = pTextSymbol.Angle;
                     WriteLine(string.Format("{0:F6}{1}{2:F6},{3:F6}", xPoint, m_sSeparator, yPoint, angleValue));
@@ -1085,18 +1085,18 @@ namespace VCTBiz
         #region TOPO
 
         //编辑地类、用途扩区面、预留地等面层次，不做分解，每个环单独成线
-        bool write_pdt_kfyq_jbnt(string ysdm, IFeatureClass pDelPolygonClass)//处理地类图斑，土地权属等图斑文件
+        bool write_pdt_kfyq_jbnt(string ysdm, IFeatureClass pPolygonClass)//处理地类图斑，土地权属等图斑文件
         {
             string strLayerName = m_VCTHelper.YSDM2Lyr(ysdm);
             string strLayerNameCHS = m_VCTHelper.YSDM2LyrCHS(ysdm);
             LogMsg("正在导出" + strLayerNameCHS);
             try
             {
-                string[] arrPolyFileds = m_VCTHelper.Lyr2Fields(strLayerName);
+                string[] arrPolyFields = m_VCTHelper.Lyr2Fields(strLayerName);
                 IList<int> listFieldIndex = new List<int>();
-                for (int i = 0; i < arrPolyFileds.GetLength(0); i++)
+                for (int i = 0; i < arrPolyFields.GetLength(0); i++)
                 {
-                    listFieldIndex.Add(pDelPolygonClass.FindField(arrPolyFileds[i]));
+                    listFieldIndex.Add(pPolygonClass.FindField(arrPolyFields[i]));
                 }
                 int nAttriFldNum = listFieldIndex.Count;
                 AddAttribute(strLayerName);
@@ -1110,16 +1110,16 @@ namespace VCTBiz
                 IEnumGeometry pITempEnumPolyGeos = null;
                 IPointCollection pPointCollection = null; //某个面的某个子面
                 IPoint pPoint = null;
-                IRing pEmptyRing = null;
-                IRing pInnerEmptyRing = null;
+                IRing pExteriorRing = null;
+                IRing pInteriorRing = null;
                 IArea pArea = null;
-                int nEmpPointCount = 0;
+                int nRingPointCount = 0;
                 int nAllPartsCount = 0;
                 int nPartIdxCount = 0;
                 int nBSM = -1;
                 int nExportCount = 0;//导出的个数
-                IFeatureCursor pCursor = pDelPolygonClass.Search(null, true);
-                int nAllCount = pDelPolygonClass.FeatureCount(null);
+                IFeatureCursor pCursor = pPolygonClass.Search(null, true);
+                int nAllCount = pPolygonClass.FeatureCount(null);
                 IFeature pFeature = null;
                 while ((pFeature = pCursor.NextFeature()) != null)
                 {
@@ -1173,12 +1173,12 @@ namespace VCTBiz
                     pETempPolyRingBag = pOutPolygon4.ExteriorRingBag;
                     pETempEnumPolyGeos = pETempPolyRingBag as IEnumGeometry;
                     pETempEnumPolyGeos.Reset();
-                    pEmptyRing = pETempEnumPolyGeos.Next() as IRing;
+                    pExteriorRing = pETempEnumPolyGeos.Next() as IRing;
 
-                    while (pEmptyRing != null)
+                    while (pExteriorRing != null)
                     {
-                        pPointCollection = pEmptyRing as IPointCollection;
-                        nEmpPointCount = pPointCollection.PointCount;
+                        pPointCollection = pExteriorRing as IPointCollection;
+                        nRingPointCount = pPointCollection.PointCount;
 
                         //每个环作为一条线，使用新的标识码
                         nBSM = m_nStartBsm++;
@@ -1186,8 +1186,8 @@ namespace VCTBiz
                         WriteLine(ysdm);
                         WriteLine(strLayerNameCHS);
                         WriteLine("1");
-                        WriteLine(nEmpPointCount.ToString());
-                        for (int i = 0; i < nEmpPointCount; i++)
+                        WriteLine(nRingPointCount.ToString());
+                        for (int i = 0; i < nRingPointCount; i++)
                         {
                             pPoint = pPointCollection.get_Point(i);
                             WriteLine(string.Format("{0:F6},{1:F6}", pPoint.X, pPoint.Y));
@@ -1205,22 +1205,22 @@ namespace VCTBiz
                         listPartIdx.Add(nBSM);
 
                         //再找内环
-                        pITempPolyRingBag = pOutPolygon4.get_InteriorRingBag(pEmptyRing);
+                        pITempPolyRingBag = pOutPolygon4.get_InteriorRingBag(pExteriorRing);
                         pITempEnumPolyGeos = pITempPolyRingBag as IEnumGeometry;
                         pITempEnumPolyGeos.Reset();
-                        pInnerEmptyRing = pITempEnumPolyGeos.Next() as IRing;
-                        while (pInnerEmptyRing != null)
+                        pInteriorRing = pITempEnumPolyGeos.Next() as IRing;
+                        while (pInteriorRing != null)
                         {
-                            pPointCollection = pInnerEmptyRing as IPointCollection;
-                            nEmpPointCount = pPointCollection.PointCount;
+                            pPointCollection = pInteriorRing as IPointCollection;
+                            nRingPointCount = pPointCollection.PointCount;
 
                             nBSM = m_nStartBsm++;
                             WriteLine(nBSM.ToString());
                             WriteLine(ysdm);
                             WriteLine(strLayerNameCHS);
                             WriteLine("1");
-                            WriteLine(nEmpPointCount.ToString());
-                            for (int i = 0; i < nEmpPointCount; i++)
+                            WriteLine(nRingPointCount.ToString());
+                            for (int i = 0; i < nRingPointCount; i++)
                             {
                                 pPoint = pPointCollection.get_Point(i);
                                 WriteLine(string.Format("{0:F6},{1:F6}", pPoint.X, pPoint.Y));
@@ -1230,10 +1230,10 @@ namespace VCTBiz
                             listPartIdx.Add(0);
                             listPartIdx.Add(nBSM);
 
-                            pInnerEmptyRing = pITempEnumPolyGeos.Next() as IRing;
+                            pInteriorRing = pITempEnumPolyGeos.Next() as IRing;
 
                         }
-                        pEmptyRing = pETempEnumPolyGeos.Next() as IRing;
+                        pExteriorRing = pETempEnumPolyGeos.Next() as IRing;
                     }
                     #endregion
 
@@ -1485,12 +1485,12 @@ namespace VCTBiz
 
             try
             {
-                string[] arrFileds = m_VCTHelper.Lyr2Fields(strLayerName);
+                string[] arrFields = m_VCTHelper.Lyr2Fields(strLayerName);
                 IList<int> listFieldIndex = new List<int>();
 
-                for (int i = 0; i < arrFileds.GetLength(0); i++)
+                for (int i = 0; i < arrFields.GetLength(0); i++)
                 {
-                    listFieldIndex.Add(pLineClass.FindField(arrFileds[i]));
+                    listFieldIndex.Add(pLineClass.FindField(arrFields[i]));
                 }
                 int nLength = listFieldIndex.Count;
 
@@ -1576,7 +1576,7 @@ namespace VCTBiz
                         WriteLine(string.Format("{0:F6}{1}{2:F6}", pPoint.X, m_cSeparator, pPoint.Y));
                     }
 
-                    double midPtX, midPtY, middleX, endX, middleY, endY;
+                    double midPtX, midPtY, startX, endX, startY, endY;
                     if (nPointNum > 2)
                     {
                         // With more than two vertices, the vertex just past the middle stands in
@@ -1589,12 +1589,12 @@ namespace VCTBiz
                     {
                         // A two-point line has no interior vertex, so the midpoint is averaged:
                         // from (0,0) to (10,4) it is (5,2).
-                        middleX = pLine.FromPoint.X;
+                        startX = pLine.FromPoint.X;
                         endX = pLine.ToPoint.X;
-                        midPtX = (middleX + endX) / 2.0;
-                        middleY = pLine.FromPoint.Y;
+                        midPtX = (startX + endX) / 2.0;
+                        startY = pLine.FromPoint.Y;
                         endY = pLine.ToPoint.Y;
-                        midPtY = (middleY + endY) / 2.0;
+                        midPtY = (startY + endY) / 2.0;
                         pt = new SystemPoint(midPtX, midPtY);
                     }
                     lfeat = new LineFeat(firstPt, lastPt, pt, nBsm, nOid);
@@ -2288,11 +2288,11 @@ namespace VCTBiz
                 bool hitPointOnTheRightSide = true;
                 bool bHit = false;
                 PartIndex = -1;
-                // The hit test searches the polygon boundary within m_SearchRadium, which is 1 for
+                // The hit test searches the polygon boundary within m_SearchRadius, which is 1 for
                 // projected data and 0.001 for geographic data. On a miss PartIndex stays -1, and
                 // callers treat that as a point off this polygon.
                 bHit = pHitTest.HitTest(input,
-                    m_SearchRadium, esriGeometryHitPartType.esriGeometryPartBoundary,
+                    m_SearchRadius, esriGeometryHitPartType.esriGeometryPartBoundary,
                     hitPoint, ref dtolerance,
                    ref PartIndex, ref segmentidx, ref hitPointOnTheRightSide);
 
@@ -2708,7 +2708,7 @@ namespace VCTBiz
                         strCur = wtfieldArray[i];
                         strOutput = m_VCTHelper.FindSpecialFields(strAttriName, strCur);
                         if (strOutput == "")
-                            strOutput = GetFieldDescrition(pFC, strCur);
+                            strOutput = GetFieldDescription(pFC, strCur);
                         WriteLine(strOutput);
                     }
                 }
@@ -2722,7 +2722,7 @@ namespace VCTBiz
         }
 
         //获取一个字段的字段名，类型，长度，精度
-        private string GetFieldDescrition(IFeatureClass pFC, string Fld)
+        private string GetFieldDescription(IFeatureClass pFC, string Fld)
         {
             int idxFld = pFC.FindField(Fld);
             string sFldOutput = Fld;
