@@ -92,10 +92,10 @@ namespace VCTBiz
         protected char m_Delimiter = ',';
         protected bool m_bHasZoneNum = true;
         protected VCTHelper m_VCTHelper = new VCTHelper();
-        protected double m_MaxX = -1.7976931348623157E+308;
-        protected double m_MinX = -1.7976931348623157E+308;
-        protected double m_MinY = -1.7976931348623157E+308;
-        protected double m_MaxY = -1.7976931348623157E+308;
+        protected double m_MaxX = double.MinValue;
+        protected double m_MinX = double.MinValue;
+        protected double m_MinY = double.MinValue;
+        protected double m_MaxY = double.MinValue;
         protected double m_Scale = 10000;
         protected int m_FlushCount = 2000;
         protected int m_TrigerEventCount = 100;
@@ -430,7 +430,6 @@ namespace VCTBiz
         {
             try
             {
-                DateTime start = DateTime.Now;
                 //导入之前首先进行垃圾回收
                 GCCollect();
 
@@ -526,7 +525,6 @@ namespace VCTBiz
         /// </summary>
         public virtual bool Exe()
         {
-            DateTime start = DateTime.Now;
             try
             {
                 if (!ReadData()) { return false; }
@@ -587,13 +585,11 @@ namespace VCTBiz
                 if (this.Canceled) { return false; }                
                 //读取属性段
                 if (!ReadVCTAttribute()) { return false; }
-                TimeSpan read = DateTime.Now-start;
                 // Annotation classes are exported after the attribute section, because
                 // ReadAnnoAttribute copies each "ZJ" attribute row into MyAnno.Attribute, and
                 // ExportAnno writes those values.
                 if (!ExportAnnosClass(this.Workspace, this.ConfigKeywords)) { return false; }
                 if (this.Canceled) { return false; }
-                TimeSpan annoanno = DateTime.Now - start;
             }
             finally
             {
@@ -1299,8 +1295,6 @@ namespace VCTBiz
                 double zValue = 0;
                 double tmpValue = 0;
                 string ysdm = string.Empty;
-                string fdm = string.Empty;
-                string fctxt = string.Empty;
                 IList<double> dblList = new List<double>();
                 MyPoint myPoint;
                 while (ReadLine(out line))
@@ -2114,7 +2108,6 @@ namespace VCTBiz
                 IFeatureBuffer pFBuffer = null;
                 IPoint pPoint = null;
                 int successCount = 0;
-                string fieldValue = string.Empty;
                 string fieldContent = string.Empty;
                 MyPoint myPoint = null;
                 int bsm = -1;
@@ -2270,7 +2263,6 @@ namespace VCTBiz
                 IFeatureBuffer pFBuffer = null;
                 IPolyline pPolyline = null;
                 int successCount = 0;
-                string fieldValue = string.Empty;
                 string fieldContent = string.Empty;
                 int bsm = 0;
                 MyLine myLine = null;
@@ -2439,7 +2431,6 @@ namespace VCTBiz
                 pFCur = pFeatureClass.Insert(true);
                 IFeatureBuffer pFBuffer = null;
                 int successCount = 0;
-                string fieldValue = string.Empty;
                 string fieldContent = string.Empty;
                 string bsmValue;
                 int bsm;
@@ -2604,8 +2595,8 @@ namespace VCTBiz
                         // One text element, symbol and font are reused for every feature. Each
                         // iteration must reset all of their properties, or values would carry over
                         // from the previous annotation.
-                        ITextElement pTextElement = new TextElementClass() as ITextElement;
-                        ITextSymbol pTextSymbol = new TextSymbolClass() as ITextSymbol;
+                        ITextElement pTextElement = new TextElementClass();
+                        ITextSymbol pTextSymbol = new TextSymbolClass();
                         IElement pTextElem = pTextElement as IElement;
                         stdole.IFontDisp pFtDisp = new stdole.StdFontClass() as stdole.IFontDisp;
                         stdole.IFont pFont = pFtDisp as stdole.IFont;
@@ -2775,14 +2766,12 @@ namespace VCTBiz
             
                 try
                 {
-                    string layerName = string.Empty;
                     myAnno = null;
                     foreach (MyLayer layer in m_LayerStructs.Values)
                     {
                         if (layer.LayerType == EnumLayerType.enumLayerTypeAnnotation)
                         {
                             if (this.Canceled) { return false; }
-                            DateTime dtStart = DateTime.Now;                            
                                 ysdm = layer.YSDM;
                                 if (m_AnnoLayers.ContainsKey(ysdm))
                                 {
@@ -2928,7 +2917,7 @@ namespace VCTBiz
                 if (iLen == 0) { return null; }
                 int i = 0;
                 int value = -1;
-                bool bFindXtra = dicLineXtra != null ? true : false;
+                bool bFindXtra = dicLineXtra != null;
 
                 IDictionary<int, int> dicKI = new Dictionary<int, int>();
                 dicKI.Add(0, iLen - 1);
@@ -3085,7 +3074,7 @@ namespace VCTBiz
                 if (iLen == 0) { err="缺少构造线"; return null; }
                 int i = 0;
                 int value = -1;
-                bool bFindXtra = dicLineXtra != null ? true : false;
+                bool bFindXtra = dicLineXtra != null;
 
                 // dicKI maps the start index of each ring to its end index in BsmList, with 0
                 // acting as the ring separator. For example, [5, -6, 0, 7, 8] gives {0→1, 3→4}. A
@@ -3284,10 +3273,7 @@ namespace VCTBiz
                     return null;
                 }
                 string targetName = string.Empty;
-                DateTime dtStart = DateTime.Now;
                 IFeatureClass featureClass = null;
-                string fcName = layer.AttriName;
-                IList<MyField> myFields = layer.Fields;
                 string name = layer.LayerName;
                 IFields arcFields = ExportFields(layer);
                 string errMsg = string.Empty;
@@ -3408,7 +3394,7 @@ namespace VCTBiz
                 IFormattedTextSymbol pTextSymbol = new TextSymbolClass();
                 stdole.IFontDisp pFontDisp = new stdole.StdFontClass()as stdole.IFontDisp;
                 pFontDisp.Name = anno.FontName;
-                pFontDisp.Size =(decimal) (double)((double)(anno.FontSize)) ;
+                pFontDisp.Size = (decimal)anno.FontSize;
                 pTextSymbol.Font = pFontDisp;               
                 IRgbColor pRgbColor =new RgbColorClass();
                 pRgbColor.Red = 0;
@@ -4387,8 +4373,6 @@ namespace VCTBiz
                 {
                     return null;
                 }
-                string name = lyr.LayerName;
-                string attriName = lyr.AttriName;
                 string geomType = lyr.GetLayerTypeStr(lyr.LayerType);
                 IFields lyrFields = new FieldsClass();
                 IFieldsEdit lyrFieldsEdit = lyrFields as IFieldsEdit;
@@ -5168,7 +5152,7 @@ namespace VCTBiz
                     for (int i = 0; i < keys.Count; i++)
                     {
                         count = DicDH[keys[i]];
-                        rate = Math.Round((((double)count) / (double)total) * 100.0, 2);
+                        rate = Math.Round(((double)count / total) * 100.0, 2);
                         last += rate;
                         rates.Add(rate);
                         sb.Append(keys[i]);
