@@ -135,7 +135,7 @@ namespace VCTBiz
         //中央经线对应的带号
         private int m_ZoneNum;
         //当前记录的带号
-        private string strN = "";
+        private string m_CurDH = "";
         #endregion
 
         private static List<CodeName> LayerNameTrans;
@@ -1292,8 +1292,8 @@ namespace VCTBiz
 
                 //进行读取操作
                 int bsm = -1;
-                double zValue = 0;
-                double tmpValue = 0;
+                double xValue = 0;
+                double yValue = 0;
                 string ysdm = string.Empty;
                 IList<double> dblList = new List<double>();
                 MyPoint myPoint;
@@ -1353,11 +1353,11 @@ namespace VCTBiz
                         GetSubDouble(line, m_Delimiter, dblList);
                         // The first value is X, the second Y. X is what RecDH inspects for a zone
                         // prefix.
-                        zValue = dblList[0];
-                        tmpValue = dblList[1];
-                        RecDH(ref zValue);
+                        xValue = dblList[0];
+                        yValue = dblList[1];
+                        RecDH(ref xValue);
 
-                        myPoint = new MyPoint(zValue, tmpValue);
+                        myPoint = new MyPoint(xValue, yValue);
 
                         // When a BSM is duplicated, the first point stays and the duplicate is
                         // logged.
@@ -1671,13 +1671,13 @@ namespace VCTBiz
                 if (this.Canceled) { return false; }
                 int bsm = -1;
                 string ysdm = string.Empty;
-                string code = string.Empty;
-                string llx = string.Empty;
-                string betx = string.Empty;
-                double angle = 0;
-                double height = 0;
+                string fontName = string.Empty;
+                string color = string.Empty;
                 string bxx = string.Empty;
-                double zwfx = 0;
+                double fontSize = 0;
+                double interval = 0;
+                string content = string.Empty;
+                double dh = 0;
                 IList<double> dblList = new List<double>();
                 AnnoPoint annoP;
                 MyAnno anno;
@@ -1735,19 +1735,18 @@ namespace VCTBiz
                     {
                         ReadNextLine(out line);//编辑类型信息码
                         ReadNextLine(out line);//编辑信息码
-                        code = line;
+                        fontName = line;
                         ReadNextLine(out line);//注记类型信息码
-                        llx = line;
+                        color = line;
                         ReadNextLine(out line);//字体信息码
-                        betx = line;
-                        ReadNextLine(out line);//angle
-                        angle = ToDouble(line); ;
-                        ReadNextLine(out line);//height
-                        height = ToDouble(line);
-                        ReadNextLine(out line);//注记的内容
                         bxx = line;
+                        ReadNextLine(out line);//fontSize
+                        fontSize = ToDouble(line);
+                        ReadNextLine(out line);//interval
+                        interval = ToDouble(line);
+                        ReadNextLine(out line);//注记的内容
+                        content = line;
                         ReadNextLine(out line);//注记位置的描述
-                        zwfx = ToDouble(line);
                         ReadNextLine(out line);
                         GetSubDouble(line, m_Delimiter, dblList);
                         if (dblList.Count < 3)
@@ -1763,9 +1762,9 @@ namespace VCTBiz
 
                         annoP = new AnnoPoint(dblList[0], dblList[1], dblList[2]);
 
-                        zwfx = annoP.X;
-                        RecDH(ref zwfx);
-                        anno = new MyAnno(code, llx, betx, angle, height, bxx, annoP);
+                        dh = annoP.X;
+                        RecDH(ref dh);
+                        anno = new MyAnno(fontName, color, bxx, fontSize, interval, content, annoP);
 
                         if (!CurAnnos.ContainsKey(bsm))
                         {
@@ -3315,10 +3314,10 @@ namespace VCTBiz
         private bool TreatExistLayer(string targetName)
         {
             bool b = false;
-            IFeatureClass xtraFeatureClass = null;
+            IFeatureClass existFeatureClass = null;
             try
             {
-                xtraFeatureClass = this.Workspace.OpenFeatureClass(targetName);
+                existFeatureClass = this.Workspace.OpenFeatureClass(targetName);
                 b = true;
             }
             catch
@@ -3336,7 +3335,7 @@ namespace VCTBiz
                     ShowProgress("图层 " + targetName + " 已存在，覆盖...", -1, -1);
 
                     string errMsg = "";
-                    if (!DeleteFeatureClass(ref xtraFeatureClass, ref errMsg))
+                    if (!DeleteFeatureClass(ref existFeatureClass, ref errMsg))
                     {
                         ShowProgress("删除图层:" + targetName + " 失败:" + errMsg, -1, -1);
                         return false;
@@ -3345,10 +3344,10 @@ namespace VCTBiz
                 }
                 else
                 {
-                    if (xtraFeatureClass != null)
+                    if (existFeatureClass != null)
                     {
-                        ComReleaser.ReleaseCOMObject(xtraFeatureClass);
-                        xtraFeatureClass = null;
+                        ComReleaser.ReleaseCOMObject(existFeatureClass);
+                        existFeatureClass = null;
                     }
                     ShowProgress("图层 " + targetName + " 已存在，跳过...", -1, -1);
                     this.SkipLayer(targetName);
@@ -3367,11 +3366,11 @@ namespace VCTBiz
                 IFeatureClassDescription pFCDESCRIPT = (IFeatureClassDescription)pFeatureDescription;
                 IFields pFields = pFeatureDescription.RequiredFields;
                 IFieldsEdit pFlds = (IFieldsEdit)pFields;
-                int lFLDCOUNT = pFields.FindField(pFCDESCRIPT.ShapeFieldName);
-                if (lFLDCOUNT != -1)
+                int shapeFieldIndex = pFields.FindField(pFCDESCRIPT.ShapeFieldName);
+                if (shapeFieldIndex != -1)
                 {
-                    IField pTTEMPFIELD = pFields.get_Field(lFLDCOUNT);
-                    IGeometryDefEdit pEDIT = (IGeometryDefEdit)pTTEMPFIELD.GeometryDef;
+                    IField pShapeField = pFields.get_Field(shapeFieldIndex);
+                    IGeometryDefEdit pEDIT = (IGeometryDefEdit)pShapeField.GeometryDef;
                     if (m_ExportSpatialRef != null)
                     {
                         pEDIT.SpatialReference_2 = m_ExportSpatialRef;
@@ -3637,7 +3636,7 @@ namespace VCTBiz
                     return;
                 }
 
-                bool happen = false;
+                bool needImport = false;
                 if (this.OnlyMapedLayer)
                 {
                     if (LayerMap != null)
@@ -3646,7 +3645,7 @@ namespace VCTBiz
                         {
                             if (pLayer.LayerName == map.SourceLayer)
                             {
-                                happen = true;
+                                needImport = true;
                                 break;
                             }
                         }
@@ -3654,7 +3653,7 @@ namespace VCTBiz
                 }
                 else
                 {
-                    happen = true;
+                    needImport = true;
                 }
                 DateTime dt = DateTime.Now;
                 StartImport(GetTargetLayerName(pLayer.LayerName), 1);
@@ -3662,25 +3661,25 @@ namespace VCTBiz
                 BeforeLayerImport(GetTargetLayerName(pLayer.LayerName), e1);
                 if (e1.Cancel)
                 {
-                    happen = false;
+                    needImport = false;
                 }
                 LayerCheckArgs e2 = new LayerCheckArgs();
                 e2.layer = pLayer;
                 CheckLayerField(pLayer.LayerName, e2);
                 if (e2.Cancel)
                 {
-                    happen = false;
+                    needImport = false;
                 }
                 // A skipped or cancelled layer still raises the finish event with zero counts, so
                 // listeners see a matching end for every start.
-                if (!happen)
+                if (!needImport)
                 {
                     ReadToTableEnd();
                     FinishImport(GetTargetLayerName(pLayer.LayerName), 0, 0, DateTime.Now - dt);
                     return;
                 }
 
-                IFeatureClass m_FC = null;                
+                IFeatureClass pFC = null;                
                     string ysdm = pLayer.YSDM;
                     switch (pLayer.LayerType)
                     {
@@ -3693,7 +3692,7 @@ namespace VCTBiz
                                 // all is always skipped.
                                 if (total > 0 || ImportEmpty)
                                 {
-                                    m_FC = CreateFeatureClass(pLayer, m_Workspace, m_FeatDataset);
+                                    pFC = CreateFeatureClass(pLayer, m_Workspace, m_FeatDataset);
                                 }
                                 else
                                 {
@@ -3709,13 +3708,13 @@ namespace VCTBiz
                             // When no feature class was created, whether because it was skipped,
                             // already existed or failed, the attribute rows are consumed so the
                             // stream stays on table boundaries.
-                            if (m_FC != null)
+                            if (pFC != null)
                             {
                                 Dictionary<int, MyPoint> dic = m_PointLayers[ysdm];
                                 // tableName is the VCT attribute table name and is used to look up
                                 // the field structure. The feature class itself is named by the
                                 // mapped target name.
-                                ExportPoint(tableName, m_FC, dic);
+                                ExportPoint(tableName, pFC, dic);
                             }
                             else
                             {
@@ -3729,7 +3728,7 @@ namespace VCTBiz
                                 int total = m_LineLayers[ysdm].Count;
                                 if (total > 0 || this.ImportEmpty)
                                 {
-                                    m_FC = CreateFeatureClass(pLayer, m_Workspace, m_FeatDataset);
+                                    pFC = CreateFeatureClass(pLayer, m_Workspace, m_FeatDataset);
                                 }
                                 else
                                 {
@@ -3742,10 +3741,10 @@ namespace VCTBiz
                                 pLayer.IsFinded = false;
                                 ShowProgress(pLayer.LayerName + "为空图层，跳过", -1, -1);
                             }
-                            if (m_FC != null)
+                            if (pFC != null)
                             {
                                 Dictionary<int, MyLine> dic = m_LineLayers[ysdm];
-                                ExportLine(tableName, m_FC, dic);
+                                ExportLine(tableName, pFC, dic);
                             }
                             else
                             {
@@ -3759,7 +3758,7 @@ namespace VCTBiz
                                 int total = m_PolygonLayers[ysdm].Count;
                                 if (total > 0 || this.ImportEmpty)
                                 {
-                                    m_FC = CreateFeatureClass(pLayer, m_Workspace, m_FeatDataset);
+                                    pFC = CreateFeatureClass(pLayer, m_Workspace, m_FeatDataset);
                                 }
                                 else
                                 {
@@ -3772,29 +3771,29 @@ namespace VCTBiz
                                 pLayer.IsFinded = false;
                                 ShowProgress(pLayer.LayerName + "为空图层，跳过", -1, -1);
                             }
-                            if (m_FC != null)
+                            if (pFC != null)
                             {
                                 Dictionary<int, MyPolygon> dicPoly = m_PolygonLayers[ysdm];
                                 // The paired line layer is found by layer name through
                                 // PolyAndLinePair and then mapped to its element code. Unpaired
                                 // polygon layers get an empty dictionary here.
-                                string ysdm2 = GetLineLayer(pLayer.LayerName);
-                                string ysdm3 = "";
-                                if (ysdm2 != "")
+                                string lineLayerName = GetLineLayer(pLayer.LayerName);
+                                string lineYsdm = "";
+                                if (lineLayerName != "")
                                 {
                                     foreach (MyLayer lyr in m_LayerStructs.Values)
                                     {
-                                        if (lyr.LayerName == ysdm2)
+                                        if (lyr.LayerName == lineLayerName)
                                         {
-                                            ysdm3 = lyr.YSDM;
+                                            lineYsdm = lyr.YSDM;
                                             break;
                                         }
                                     }
                                 }
                                 Dictionary<int, MyLine> dicLine = new Dictionary<int, MyLine>();
-                                if (m_LineLayers.ContainsKey(ysdm3))
+                                if (m_LineLayers.ContainsKey(lineYsdm))
                                 {
-                                    dicLine = m_LineLayers[ysdm3];
+                                    dicLine = m_LineLayers[lineYsdm];
                                 }
                                 Dictionary<int, MyLine> dicXtraLine = new Dictionary<int, MyLine>();
                                 // The extra arc source is preferably lines stored under the
@@ -3835,7 +3834,7 @@ namespace VCTBiz
                                     }
                                 }
 
-                                ExportPoly(tableName, m_FC, dicPoly, dicLine, dicXtraLine);
+                                ExportPoly(tableName, pFC, dicPoly, dicLine, dicXtraLine);
                             }
                             else 
                             {
@@ -3862,9 +3861,9 @@ namespace VCTBiz
             int bsm = -1;
             string msg = string.Empty;
             string ysdm = string.Empty;
-            // happen is computed only when the element code changes and holds for the rows of
+            // needImport is computed only when the element code changes and holds for the rows of
             // that code that follow.
-            bool happen = false;
+            bool needImport = false;
 
             while (this.ReadLine(out msg))
             {
@@ -3875,7 +3874,7 @@ namespace VCTBiz
                 if (ysdm != CurYSDM)
                 {
                     CurYSDM = ysdm;
-                    happen = false;
+                    needImport = false;
                     // A dictionary is created even for codes without annotation geometry, so
                     // CurAnnos is never null below.
                     if (!m_AnnoLayers.ContainsKey(CurYSDM))
@@ -3900,7 +3899,7 @@ namespace VCTBiz
                             {
                                 if (layer.LayerName == map.SourceLayer)
                                 {
-                                    happen = true;
+                                    needImport = true;
                                     break;
                                 }
                             }
@@ -3908,10 +3907,10 @@ namespace VCTBiz
                     }
                     else
                     {
-                        happen = true;
+                        needImport = true;
                     }
                 }
-                if (happen)
+                if (needImport)
                 {
                     // A row with no matching geometry is logged and dropped.
                     if (!CurAnnos.ContainsKey(bsm))
@@ -4863,11 +4862,11 @@ namespace VCTBiz
             string attrName = "";
             // The first table name is the layer's attribute table, and the remaining ones become
             // ExtAttriNames.
-            List<string> ides = GetStrList(vctTableNames, ',');
-            if (ides.Count > 0)
+            List<string> tableNames = GetStrList(vctTableNames, ',');
+            if (tableNames.Count > 0)
             {
-                attrName = ides[0];
-                ides.RemoveAt(0);
+                attrName = tableNames[0];
+                tableNames.RemoveAt(0);
             }
             bool find = false;
             // The attribute table name is tried first as a standard code. "ZJ" is excluded here so
@@ -4941,7 +4940,7 @@ namespace VCTBiz
             }
            
             layer.AttriName = attrName;
-            layer.ExtAttriNames = ides;
+            layer.ExtAttriNames = tableNames;
             layer.LayerAliasName = layerAlias;
             layer.LayerName = layerName;
             layer.LayerType = layer.GetLayerType(vctGeomType);
@@ -5019,24 +5018,24 @@ namespace VCTBiz
             // as 39512345.6 → "39512345", is taken to start with a 2-digit zone number, "39". Any
             // other length is counted under the empty key and marks the data as having no zone
             // number. m_bHasZoneNum therefore reflects the last coordinate recorded.
-            strN = ((int)x).ToString();
-            if (strN.Length == 8)
+            m_CurDH = ((int)x).ToString();
+            if (m_CurDH.Length == 8)
             {
-                strN = strN.Substring(0, 2);
+                m_CurDH = m_CurDH.Substring(0, 2);
                 m_bHasZoneNum = true;
             }
             else
             {
-                strN = "";
+                m_CurDH = "";
                 m_bHasZoneNum = false;
             }
             // DicDH counts coordinates per zone key. RecError reports the share of each key, and
             // Exe picks the projection from these keys.
-            if (!DicDH.ContainsKey(strN))
+            if (!DicDH.ContainsKey(m_CurDH))
             {
-                DicDH.Add(strN, 0);
+                DicDH.Add(m_CurDH, 0);
             }
-            DicDH[strN] = DicDH[strN] + 1;
+            DicDH[m_CurDH] = DicDH[m_CurDH] + 1;
             // While the unit is still unknown, the first recorded X decides it. A value in 0..180
             // is taken as decimal degrees; anything else is taken as metres.
             if (m_Unit == esriUnits.esriUnknownUnits)
@@ -5128,10 +5127,10 @@ namespace VCTBiz
                 // rounded to 2 places. For example, {"39": 750, "40": 250} gives 75% and 25%.
                 if (DicDH.Count > 1)
                 {
-                    bool happen = false;
+                    bool hasNoZone = false;
                     if (DicDH.ContainsKey(""))
                     {
-                        happen = true;
+                        hasNoZone = true;
                     }
                     List<string> keys = new List<string>();
                     List<double> rates = new List<double>();
@@ -5148,12 +5147,12 @@ namespace VCTBiz
                     StringBuilder sb = new StringBuilder();
                     long count = 0;
                     double rate = 0;
-                    double last = 0;
+                    double rateSum = 0;
                     for (int i = 0; i < keys.Count; i++)
                     {
                         count = DicDH[keys[i]];
                         rate = Math.Round(((double)count / total) * 100.0, 2);
-                        last += rate;
+                        rateSum += rate;
                         rates.Add(rate);
                         sb.Append(keys[i]);
                         sb.Append("，");
@@ -5164,7 +5163,7 @@ namespace VCTBiz
                     }
                     string str = sb.ToString();
                     sb.Length = 0;
-                    if (happen)
+                    if (hasNoZone)
                     {
                         sb.Append("VCT中既包含带带号（" + str + "）的数据，又包含不带带号的数据，其中");
                     }
@@ -5180,15 +5179,15 @@ namespace VCTBiz
                         sb.Append(rates[i]);
                         sb.Append("%，");
                     }
-                    if (last > 100)
+                    if (rateSum > 100)
                     {
-                        last = 100;
+                        rateSum = 100;
                     }
-                    if (happen)
+                    if (hasNoZone)
                     {
-                        // The share without a zone number is whatever remains of 100%. last is
+                        // The share without a zone number is whatever remains of 100%. rateSum is
                         // capped at 100, because rounding can push the sum slightly past it.
-                        sb.Append("不带带号的数据所占比例为" + Math.Round(100 - last, 2) + "%。");
+                        sb.Append("不带带号的数据所占比例为" + Math.Round(100 - rateSum, 2) + "%。");
                     }
                     else
                     {
@@ -5215,29 +5214,29 @@ namespace VCTBiz
                 }
                 long cnt = 0;
                 string msg;
-                StringBuilder temp;
-                bool out2;
+                StringBuilder bsmText;
+                bool hasMore;
                 foreach (string s in DicTopo1Err.Keys)
                 {
                     cnt = DicTopo1Err[s];
                     msg = s + "存在不符合TOPO1描述的要素" + cnt + "个";
-                    temp = new StringBuilder();
-                    out2 = false;
+                    bsmText = new StringBuilder();
+                    hasMore = false;
                     if (DicTopo1BSM.ContainsKey(s))
                     {
                         // "..." is appended when more polygons failed than BSMs were kept.
-                        out2 = cnt > DicTopo1BSM[s].Count;
+                        hasMore = cnt > DicTopo1BSM[s].Count;
                         foreach (int bsm in DicTopo1BSM[s])
                         {
-                            temp.Append(bsm);
-                            temp.Append(',');
+                            bsmText.Append(bsm);
+                            bsmText.Append(',');
                         }
                     }
-                    if (temp.Length > 1)
+                    if (bsmText.Length > 1)
                     {
-                        temp.Length -= 1;
-                        msg += ",标识码有" + temp.ToString();
-                        if (out2)
+                        bsmText.Length -= 1;
+                        msg += ",标识码有" + bsmText.ToString();
+                        if (hasMore)
                         {
                             msg += "...";
                         }
