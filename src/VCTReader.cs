@@ -1525,7 +1525,7 @@ namespace VCTBiz
                 int bsm = -1;
                 string ysdm = string.Empty;
                 int jdCount = -1;
-                double tmpValue = 0;
+                double dh = 0;
                 IList<double> dblList = new List<double>();
                 MyPoint myPoint = null;
                 IList<int> iList = new List<int>();
@@ -1555,9 +1555,9 @@ namespace VCTBiz
                     // include polygons.
                     myPoint = new MyPoint(dblList[0], dblList[1]);
 
-                    tmpValue = myPoint.X;
+                    dh = myPoint.X;
 
-                    RecDH(ref tmpValue);
+                    RecDH(ref dh);
 
                     iList = new List<int>();
 
