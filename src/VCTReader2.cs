@@ -138,10 +138,10 @@ namespace VCTBiz
         #region Parser
 
         #region Head
-        private double m_MaxX = -1.7976931348623157e+308;
-        private double m_MinX = -1.7976931348623157e+308;
-        private double m_MinY = -1.7976931348623157e+308;
-        private double m_MaxY = -1.7976931348623157e+308;
+        private double m_MaxX = double.MinValue;
+        private double m_MinX = double.MinValue;
+        private double m_MinY = double.MinValue;
+        private double m_MaxY = double.MinValue;
         private esriUnits m_Unit = esriUnits.esriMeters;
         private double m_Scale = 10000;
         private bool m_flagKnownZoneNum = false;//是否确定了带号
@@ -383,7 +383,6 @@ namespace VCTBiz
         {
             try
             {
-                DateTime t = DateTime.Now;
 
                 if (!ReadVCTHead())
                 {
@@ -460,7 +459,6 @@ namespace VCTBiz
 
         public bool Exe()
         {
-            DateTime last = DateTime.Now;
             //读取vct文件
             LogMsg("正在解析VCT：" + this.VctFile, enumReportType.rtInform);
             this.ReadPositionInfo();
@@ -493,7 +491,6 @@ namespace VCTBiz
                 ClearResource();
                 return false;
             }
-            TimeSpan ts = DateTime.Now - last;
             //先数矢量，然后导注记 还按原来导入
             if (!ExportAnnosClass(Workspace, ConfigKeywords))
             {
@@ -501,8 +498,6 @@ namespace VCTBiz
                 return false;
             }
             ClearResource();
-
-            ts = DateTime.Now - last;
 
 
 
@@ -1090,10 +1085,6 @@ namespace VCTBiz
                 double x = 0;
                 double y = 0;
                 string ysdm1 = string.Empty;
-                string ysdm2 = string.Empty;
-                string shortName = string.Empty;
-                string geoType = string.Empty;
-                string structType = string.Empty;
 
                 IList<double> list = new List<double>();
                 IFeatureCursor pWPointCursor = null;
@@ -1107,7 +1098,6 @@ namespace VCTBiz
                 int lngFactDataCount = -1;
                 int lngCount = 0;
                 string val = string.Empty;
-                string OIDValue = string.Empty;
                 while (m_PrimReader.ReadLine(out line))
                 {
                     if (m_PrimReader.CurrentPosition >= PointEnd)
@@ -1331,9 +1321,6 @@ namespace VCTBiz
                 string ysdm = string.Empty;
                 //数据段中行数
                 int linePointCount = 0;
-                string shortName = string.Empty;
-                string geoType = string.Empty;
-                string structType = string.Empty;
 
                 IList<double> list = new List<double>();
                 #endregion
@@ -1498,7 +1485,6 @@ namespace VCTBiz
                 //起始点坐标串,坐标分隔符,小数点精度
                 double x;
                 double y;
-                string valueStr;
 
                 IList<double> arrX = new List<double>();
                 IList<string> arrStrBsm = new List<string>();
@@ -1909,8 +1895,7 @@ namespace VCTBiz
         private string GetYsdmFromAttriLine(string attriLine)
         {
             string tmp = attriLine.Substring(attriLine.IndexOf(m_Delimiter) + 1);
-            string str = tmp.Substring(0, tmp.IndexOf(m_Delimiter)).Trim();
-            return str;
+            return tmp.Substring(0, tmp.IndexOf(m_Delimiter)).Trim();
         }
 
 
@@ -2412,7 +2397,6 @@ namespace VCTBiz
         {
             try
             {
-                string attriTable = string.Empty;
                 int total = dic.Count;
                 int m_count = 0;
                 #region
@@ -2967,10 +2951,7 @@ namespace VCTBiz
                     return null;
                 }
                 string LayerName = string.Empty;
-                DateTime dtLast = DateTime.Now;
                 IFeatureClass pFCNew = null;
-                string AttrName = layer.AttriName;
-                IList<MyField> lstFld = layer.Fields;
                 string LayerAlias = layer.LayerName;
                 IFields pFields = ExportFields(layer);
                 string errMsg = string.Empty;
@@ -3271,7 +3252,6 @@ namespace VCTBiz
         {
             try
             {
-                string error = string.Empty;
                 IFeatureClass featClass = null;
                 MyLayer layer = null;
 
@@ -3904,8 +3884,6 @@ namespace VCTBiz
                 {
                     return null;
                 }
-                string layerName = lyr.LayerName;
-                string attriTableName = lyr.AttriName;
                 string type = lyr.GetLayerTypeStr(lyr.LayerType);
 
                 #region 设置字段
@@ -4459,9 +4437,9 @@ namespace VCTBiz
                 tableNameList.RemoveAt(0);
             }
             mylayer.AttriName = attriName;
-            mylayer.ExtAttriNames = (tableNameList);
-            mylayer.LayerAliasName = (layerAliasName);
-            mylayer.LayerName = (inLayerName);
+            mylayer.ExtAttriNames = tableNameList;
+            mylayer.LayerAliasName = layerAliasName;
+            mylayer.LayerName = inLayerName;
             mylayer.LayerType = mylayer.GetLayerType(vctGeomType);
             if (mylayer.LayerType == EnumLayerType.enumLayerTypeAny)
             {
