@@ -802,12 +802,12 @@ namespace VCTBiz
                 }
 
                 string shortName = string.Empty;
-                string geoType = string.Empty;
-                string structType = string.Empty;
+                string featName = string.Empty;
+                string geomType = string.Empty;
 
-                string ysdmStr = string.Empty;
-                string scale = string.Empty;
-                string date = string.Empty;
+                string startTime = string.Empty;
+                string endTime = string.Empty;
+                string version = string.Empty;
                 string relationTables = string.Empty;
 
                 while (m_PrimReader.ReadLine(out line))
@@ -816,27 +816,27 @@ namespace VCTBiz
                     {
                         break;
                     }
-                    // The fields are read as code, name, struct type, geometry type, scale, date
-                    // and then related tables. Lines of the "image" type are skipped. A line with
-                    // fewer than six fields throws and ends the section.
+                    // The fields are read as code, name, geometry type, start time, end time,
+                    // version and then related tables. Lines of the "image" type are skipped. A
+                    // line with fewer than six fields throws and ends the section.
                     this.GetSubString(line, m_Delimiter, arr);
 
                     //要素代码
                     shortName = arr[0];
                     //要素名称
-                    geoType = arr[1].ToUpper();
+                    featName = arr[1].ToUpper();
 
-                    structType = arr[2];
+                    geomType = arr[2];
 
-                    structType = structType.ToLower();
-                    if (structType == "image")
+                    geomType = geomType.ToLower();
+                    if (geomType == "image")
                     {
                         continue;
                     }
 
-                    ysdmStr = arr[3];
-                    scale = arr[4];
-                    date = arr[5];
+                    startTime = arr[3];
+                    endTime = arr[4];
+                    version = arr[5];
 
                     relationTables = "";
                     for (int i = 6; i < arr.Count; i++)
@@ -844,7 +844,7 @@ namespace VCTBiz
                         relationTables += arr[i].Trim().ToUpper() + ",";
                     }
 
-                    MyLayer lyr = ConstructLayer(shortName, geoType, structType, relationTables);
+                    MyLayer lyr = ConstructLayer(shortName, featName, geomType, relationTables);
                     //看图层名是否需要读取
                     if (IsNeedRead(lyr.LayerName) && !m_LayerStructs.ContainsKey(shortName))
                     {
@@ -1479,7 +1479,7 @@ namespace VCTBiz
 
                 //要素位置定位
                 int lineNum;
-                string attriTableName;
+                string ysdm;
                 //几何图形数据段行数
                 int geomLineCount;
                 //起始点坐标串,坐标分隔符,小数点精度
@@ -1499,9 +1499,9 @@ namespace VCTBiz
                     }
                     //多边形位置行号
                     lineNum = ToInteger32(line);
-                    //属性记录表名
+                    //要素代码
                     m_PrimReader.ReadLine(out line);
-                    attriTableName = line;
+                    ysdm = line;
                     //起始点X坐标
                     m_PrimReader.ReadLine(out line);
                     //起始点Y坐标
@@ -1517,9 +1517,9 @@ namespace VCTBiz
                     m_PrimReader.ReadLine(out line);
                     geomLineCount = ToInteger32(line);
 
-                    if (attriTableName != CurYSDM)
+                    if (ysdm != CurYSDM)
                     {
-                        CurYSDM = attriTableName;
+                        CurYSDM = ysdm;
                         if (m_LayerStructs.ContainsKey(CurYSDM))
                         {
                             CurLayer = m_LayerStructs[CurYSDM];
@@ -1624,19 +1624,19 @@ namespace VCTBiz
 
                 //要素位置定位
                 int lineNum = -1;
-                string attriTableName = string.Empty;
-                //图层名称及编码
-                string layerInfo = string.Empty;
-                //注记内容
-                string content = string.Empty;
+                string ysdm = string.Empty;
                 //注记字体名称
                 string fontName = string.Empty;
+                //注记颜色
+                string color = string.Empty;
+                //注记字形
+                string bxx = string.Empty;
                 //注记字体大小
                 double fontSize = 0;
-                //注记字体高度
-                double fontHeight = 0;
-                //注记字体书写码
-                string wbStyle = string.Empty;
+                //注记字间隔
+                double interval = 0;
+                //注记内容
+                string content = string.Empty;
 
                 IList<double> arrDouble = new List<double>();
                 #endregion
@@ -1651,11 +1651,11 @@ namespace VCTBiz
                     lineNum = ToInteger32(line);
                     //要素代码
                     m_PrimReader.ReadNextLine(out line);
-                    attriTableName = line;
+                    ysdm = line;
 
-                    if (attriTableName != CurYSDM)
+                    if (ysdm != CurYSDM)
                     {
-                        CurYSDM = attriTableName;
+                        CurYSDM = ysdm;
                         if (m_LayerStructs.ContainsKey(CurYSDM))
                         {
                             CurLayer = m_LayerStructs[CurYSDM];
@@ -1692,29 +1692,29 @@ namespace VCTBiz
                         //定位点编码
                         m_PrimReader.ReadNextLine(out line);
 
-                        //图层名称及编码
-                        m_PrimReader.ReadNextLine(out line);
-                        layerInfo = line;
-
-                        //内容
-                        m_PrimReader.ReadNextLine(out line);
-                        content = line;
-
                         //字体名
                         m_PrimReader.ReadNextLine(out line);
                         fontName = line;
 
-                        //字宽
+                        //颜色
+                        m_PrimReader.ReadNextLine(out line);
+                        color = line;
+
+                        //字形
+                        m_PrimReader.ReadNextLine(out line);
+                        bxx = line;
+
+                        //字大小
                         m_PrimReader.ReadNextLine(out line);
                         fontSize = ToDouble(line);
 
-                        //字高
+                        //字间隔
                         m_PrimReader.ReadNextLine(out line);
-                        fontHeight = ToDouble(line);
+                        interval = ToDouble(line);
 
-                        //字书写码
+                        //内容
                         m_PrimReader.ReadNextLine(out line);
-                        wbStyle = line;
+                        content = line;
 
                         //注记文本行数
                         m_PrimReader.ReadNextLine(out line);
@@ -1731,9 +1731,9 @@ namespace VCTBiz
 
                         AnnoPoint myAnnoPt = new AnnoPoint(arrDouble[0], arrDouble[1], arrDouble[2]);
 
-                        MyAnno myAnno = new MyAnno(layerInfo, content,
-                                                   fontName, fontSize, fontHeight,
-                                                   wbStyle, myAnnoPt);
+                        MyAnno myAnno = new MyAnno(fontName, color,
+                                                   bxx, fontSize, interval,
+                                                   content, myAnnoPt);
                         if (!CurAnnos.ContainsKey(lineNum))
                         {
                             CurAnnos.Add(lineNum, myAnno);
@@ -2398,7 +2398,7 @@ namespace VCTBiz
             try
             {
                 int total = dic.Count;
-                int m_count = 0;
+                int count = 0;
                 #region
                 //判断目的地是否有效
                 if (pFeatureClass == null)
@@ -2453,10 +2453,10 @@ namespace VCTBiz
 
                 foreach (MyAnno my in dic.Values)
                 {
-                    m_count++;
-                    if (m_count % m_TrigerEventCount == 0)
+                    count++;
+                    if (count % m_TrigerEventCount == 0)
                     {
-                        ShowProgress("", total, m_count);
+                        ShowProgress("", total, count);
                     }
 
                     pPoint = my.Location.ToESRIPoint();
@@ -3085,11 +3085,11 @@ namespace VCTBiz
 
                 //注记符号
                 IFormattedTextSymbol pTextSymbol = new TextSymbolClass();
-                stdole.IFontDisp pFondDisp = new stdole.StdFontClass() as stdole.IFontDisp;
-                pFondDisp.Name = anno.FontName;
-                pFondDisp.Size = (decimal)anno.FontSize;
+                stdole.IFontDisp pFontDisp = new stdole.StdFontClass() as stdole.IFontDisp;
+                pFontDisp.Name = anno.FontName;
+                pFontDisp.Size = (decimal)anno.FontSize;
 
-                pTextSymbol.Font = pFondDisp;
+                pTextSymbol.Font = pFontDisp;
 
                 IRgbColor pRGB = new RgbColorClass();
                 pRGB.Red = 0;
@@ -3117,15 +3117,15 @@ namespace VCTBiz
                 pLableEngineLayerProperties.DisplayAnnotation = true;
                 pLableEngineLayerProperties.UseOutput = true;
 
-                ILabelEngineLayerProperties m_CurrentLabelEngineLayerProperties = pLableEngineLayerProperties as ILabelEngineLayerProperties;
+                ILabelEngineLayerProperties labelEngineLayerProperties = pLableEngineLayerProperties as ILabelEngineLayerProperties;
 
                 IAnnotationExpressionEngine annoExpEngine = new AnnotationVBScriptEngineClass();
-                m_CurrentLabelEngineLayerProperties.ExpressionParser = annoExpEngine;
-                m_CurrentLabelEngineLayerProperties.Expression = "[DESCRIPTION]";
-                m_CurrentLabelEngineLayerProperties.IsExpressionSimple = true;
-                m_CurrentLabelEngineLayerProperties.Offset = 0;
-                m_CurrentLabelEngineLayerProperties.SymbolID = 0;
-                m_CurrentLabelEngineLayerProperties.Symbol = pTextSymbol;
+                labelEngineLayerProperties.ExpressionParser = annoExpEngine;
+                labelEngineLayerProperties.Expression = "[DESCRIPTION]";
+                labelEngineLayerProperties.IsExpressionSimple = true;
+                labelEngineLayerProperties.Offset = 0;
+                labelEngineLayerProperties.SymbolID = 0;
+                labelEngineLayerProperties.Symbol = pTextSymbol;
 
                 IAnnotateLayerTransformationProperties pAnnoLayerTransProp = pLableEngineLayerProperties as IAnnotateLayerTransformationProperties;
                 pAnnoLayerTransProp.ReferenceScale = pGLayerScale.ReferenceScale;
@@ -3466,7 +3466,7 @@ namespace VCTBiz
         private ISpatialReference ExportSpatialReference(int Meridinan,bool hasZoneNum)
         {
             //是否有可能没有
-            bool flagXian = false;
+            bool notFind = false;
             ISpatialReference sr = null;
             ISpatialReferenceFactory pSF = new SpatialReferenceEnvironmentClass();
             esriSRProjCS4Type prjCSType = esriSRProjCS4Type.esriSRProjCS_Xian1980_3_Degree_GK_CM_102E;
@@ -3606,7 +3606,7 @@ namespace VCTBiz
                             break;
 
                         default:
-                            flagXian = true;
+                            notFind = true;
                             break;
                     }
                 }
@@ -3845,11 +3845,11 @@ namespace VCTBiz
                             break;
 
                         default:
-                            flagXian = true;
+                            notFind = true;
                             break;
                     }
                 }
-                if (flagXian)
+                if (notFind)
                 {
                     sr = new UnknownCoordinateSystemClass();
                 }
@@ -3887,8 +3887,8 @@ namespace VCTBiz
                 string type = lyr.GetLayerTypeStr(lyr.LayerType);
 
                 #region 设置字段
-                IFields pPointFields = new FieldsClass();
-                IFieldsEdit pPointFieldsEdit = pPointFields as IFieldsEdit;
+                IFields pFields = new FieldsClass();
+                IFieldsEdit pFieldsEdit = pFields as IFieldsEdit;
 
                 #region 必需字段-objectid shape
 
@@ -3898,14 +3898,14 @@ namespace VCTBiz
                 {
                     return null;
                 }
-                pPointFieldsEdit.AddField(pField);
+                pFieldsEdit.AddField(pField);
 
                 pField = CreateShapeField("Shape", type, m_ExportSpatialRef != null ? m_ExportSpatialRef : m_SpatialRef);
                 if (pField == null)
                 {
                     return null;
                 }
-                pPointFieldsEdit.AddField(pField);
+                pFieldsEdit.AddField(pField);
 
                 #endregion
 
@@ -3914,12 +3914,12 @@ namespace VCTBiz
                     pField = fld.ToESRIField();
                     if (pField != null)
                     {
-                        pPointFieldsEdit.AddField(pField);
+                        pFieldsEdit.AddField(pField);
                     }
                 }
                 #endregion
 
-                return pPointFields;
+                return pFields;
             }
             catch
             {
