@@ -34,7 +34,6 @@ namespace VCTBiz
 
         public override bool Exe()
         {
-            DateTime d1 = DateTime.Now;
             try
             {
 
@@ -116,7 +115,6 @@ namespace VCTBiz
                 // The export return value is ignored, so Exe reports success once reading has
                 // finished, even if individual layers failed and only logged it.
                 ExecuteExport();
-                DateTime d2 = DateTime.Now;
             }
             finally
             {
@@ -136,7 +134,6 @@ namespace VCTBiz
                     Directory.CreateDirectory(TMPFilePath);
                 }
 
-                DateTime d1 = DateTime.Now;
                 
                 if (!ReadVCTHead())
                 {
@@ -1080,7 +1077,6 @@ namespace VCTBiz
                 CurYSDM = "-1";
                 string strLine = string.Empty;
 
-                List<string> strList = new List<string>();
                 int TableCode = -1;
                 string YSDM = string.Empty;
                 while (ReadLine(out strLine))
@@ -1364,8 +1360,6 @@ namespace VCTBiz
 
                 int iNum = 0;
 
-                double x = 0.0;
-                double y = 0.0;
 
                 List<double> LstDouble = new List<double>();
                 List<string> lstString = new List<string>();
@@ -1443,7 +1437,6 @@ namespace VCTBiz
 
                 int iGT = 0;
 
-                int iCode = -1;
 
                 string tableType = string.Empty;
                 string tableCode = string.Empty;
@@ -1451,10 +1444,8 @@ namespace VCTBiz
                 double fontSize = 0.0;
                 string bxx = string.Empty;
                 double x = 0.0;
-                double y = 0.0;
                 IList<double> LstDouble = new List<double>();
 
-                int iNum = -1;
 
                 dicAnnos.Clear();
                 using (StreamReader sr = new StreamReader(file, Encoding.GetEncoding("GB2312")))
@@ -1497,7 +1488,6 @@ namespace VCTBiz
                         bxx = strLine;
 
                         ReadNextLine(sr,out strLine);
-                        iNum = ToInteger32(strLine);
 
                         ReadNextLine(sr,out strLine);
 
@@ -2832,9 +2822,7 @@ namespace VCTBiz
                 string strVal = string.Empty;
                 int iGT = -1;
                 ITextElement pEle = new TextElementClass();
-                ITextSymbol pTxtSym = new TextSymbolClass();
                 IElement pElement = pEle as IElement;
-                stdole.IFontDisp pFontDisp = new stdole.StdFontClass() as stdole.IFontDisp;
                 string strLine = string.Empty;
 
                 sr = new FileReader(attriFile);
