@@ -410,7 +410,7 @@ namespace VCTBiz
                 FileWriter idxFile=null;
               
                 List<double> lstDouble = new List<double>();
-                double y = 0;
+                double x = 0;
                 string Dat, Idx;
                 long FilePosition, LineNo;
                 int i;
@@ -511,8 +511,8 @@ namespace VCTBiz
                         datFile.WriteLine(strLine);
 
                         GetSubDouble(strLine, m_Delimiter, lstDouble);
-                        y = lstDouble[0];
-                        RecDH(ref y);
+                        x = lstDouble[0];
+                        RecDH(ref x);
                     }
                 }
                 if (datFile != null)
@@ -968,7 +968,7 @@ namespace VCTBiz
             FileWriter idxFile = null;
             try
             {
-                string TableCode = string.Empty;
+                string strBSM = string.Empty;
                 string strLine = string.Empty;
 
                 List<string> strList = new List<string>();
@@ -1032,10 +1032,10 @@ namespace VCTBiz
 
                     // The first delimited field of an attribute row is its identifier, and that
                     // becomes the index key.
-                    TableCode = strList[0];
+                    strBSM = strList[0];
 
                     datFile.WriteLine(strLine);
-                    idxFile.WriteLine(string.Format("{0},{1},{2}", TableCode, datFile.CurrentLine, datFile.CurrentPosition));
+                    idxFile.WriteLine(string.Format("{0},{1},{2}", strBSM, datFile.CurrentLine, datFile.CurrentPosition));
                 }
                 if (datFile != null)
                 {
@@ -1077,7 +1077,7 @@ namespace VCTBiz
                 CurYSDM = "-1";
                 string strLine = string.Empty;
 
-                int TableCode = -1;
+                int iBSM = -1;
                 string YSDM = string.Empty;
                 while (ReadLine(out strLine))
                 {
@@ -1089,7 +1089,7 @@ namespace VCTBiz
                     // GetBsmFromAttriLine and GetYsdmFromAttriLine take the identifier and the
                     // feature code from the same row. Rows are grouped by the code in the same way
                     // as the geometry sections.
-                    TableCode = GetBsmFromAttriLine(strLine);
+                    iBSM = GetBsmFromAttriLine(strLine);
                     YSDM = GetYsdmFromAttriLine(strLine);
                     if (YSDM != CurYSDM)
                     {
@@ -1143,7 +1143,7 @@ namespace VCTBiz
                         }
                     }
                     datFile.WriteLine(strLine);
-                    idxFile.WriteLine(string.Format("{0},{1},{2}", TableCode, datFile.CurrentLine, datFile.CurrentPosition));
+                    idxFile.WriteLine(string.Format("{0},{1},{2}", iBSM, datFile.CurrentLine, datFile.CurrentPosition));
 
 
                 }
@@ -1233,7 +1233,7 @@ namespace VCTBiz
             {
                 dicPoints.Clear();
                 string strLine = string.Empty;
-                int iGT = -1;
+                int iBSM = -1;
                 double x = 0.0;
                 double y = 0.0;
                 IList<double> LstDouble = new List<double>();
@@ -1242,7 +1242,7 @@ namespace VCTBiz
                 {
                     while (ReadLine(sr,out strLine))
                     {
-                        iGT = ToInteger32(strLine);
+                        iBSM = ToInteger32(strLine);
                         // The four reads skip feature code, feature code, sub-code and reach the
                         // coordinate line, mirroring what ReadVCTPoint wrote.
                         ReadLine(sr,out strLine);
@@ -1260,13 +1260,13 @@ namespace VCTBiz
                         MyPoint pnt = new MyPoint(x, y);
                         // The first record with a given identifier wins; later duplicates are
                         // logged and dropped.
-                        if (!dicPoints.ContainsKey(iGT))
+                        if (!dicPoints.ContainsKey(iBSM))
                         {
-                            dicPoints.Add(iGT, pnt);
+                            dicPoints.Add(iBSM, pnt);
                         }
                         else
                         {
-                            ShowProgress("LOG同一类点要素标识码重复，重复的值为" + iGT, -1, -1);
+                            ShowProgress("LOG同一类点要素标识码重复，重复的值为" + iBSM, -1, -1);
                         }
                     }
                     sr.Close();
@@ -1288,7 +1288,7 @@ namespace VCTBiz
             {
                 dicLines.Clear();
                 string strLine = string.Empty;
-                int iGT = 0;
+                int iBSM = 0;
                
                 int iNum = 0;
              
@@ -1298,7 +1298,7 @@ namespace VCTBiz
                 {
                     while (ReadLine(sr,out strLine))
                     {
-                        iGT = ToInteger32(strLine);
+                        iBSM = ToInteger32(strLine);
                       
                         ReadLine(sr,out strLine);
 
@@ -1322,17 +1322,17 @@ namespace VCTBiz
                             }
                             else
                             {
-                                ShowProgress("LOG标识码为" + iGT + "的线要素坐标维数有误 " + strLine, -1, -1);
+                                ShowProgress("LOG标识码为" + iBSM + "的线要素坐标维数有误 " + strLine, -1, -1);
                             }
                         }
 
-                        if (!dicLines.ContainsKey(iGT))
+                        if (!dicLines.ContainsKey(iBSM))
                         {
-                            dicLines.Add(iGT, ln);
+                            dicLines.Add(iBSM, ln);
                         }
                         else
                         {
-                            ShowProgress("LOG同一类线要素标识码重复，重复的值为" + iGT, -1, -1);
+                            ShowProgress("LOG同一类线要素标识码重复，重复的值为" + iBSM, -1, -1);
                         }
                     }
                     sr.Close();
@@ -1356,7 +1356,7 @@ namespace VCTBiz
                 string strLine = string.Empty;
 
 
-                int iGT = 0;
+                int iBSM = 0;
 
                 int iNum = 0;
 
@@ -1369,7 +1369,7 @@ namespace VCTBiz
                 {
                     while (ReadLine(sr,out strLine))
                     {
-                        iGT = ToInteger32(strLine);
+                        iBSM = ToInteger32(strLine);
                       
                         ReadLine(sr,out strLine);
 
@@ -1400,19 +1400,19 @@ namespace VCTBiz
                                 lstS.Add(iVal);
                                 // Records each polygon-to-line reference through RecTopo1 while
                                 // the identifiers are read, before any geometry is built.
-                                RecTopo1(iGT, ysdm, iVal);
+                                RecTopo1(iBSM, ysdm, iVal);
 
                             }
 
                         }
-                        MyPolygon pLine = new MyPolygon(lstS,point);
-                        if (!dicPolygons.ContainsKey(iGT))
+                        MyPolygon myPolygon = new MyPolygon(lstS,point);
+                        if (!dicPolygons.ContainsKey(iBSM))
                         {
-                            dicPolygons.Add(iGT, pLine);
+                            dicPolygons.Add(iBSM, myPolygon);
                         }
                         else
                         {
-                            ShowProgress("LOG同一类面要素标识码重复，重复的值为" + iGT, -1, -1);
+                            ShowProgress("LOG同一类面要素标识码重复，重复的值为" + iBSM, -1, -1);
                         }
                     }
                     sr.Close();
@@ -1435,15 +1435,15 @@ namespace VCTBiz
                 string strLine = string.Empty;
 
 
-                int iGT = 0;
+                int iBSM = 0;
 
 
-                string tableType = string.Empty;
-                string tableCode = string.Empty;
-                string annoString = string.Empty;
-                double fontSize = 0.0;
+                string fontName = string.Empty;
+                string color = string.Empty;
                 string bxx = string.Empty;
-                double x = 0.0;
+                double fontSize = 0.0;
+                string content = string.Empty;
+                double interval = 0.0;
                 IList<double> LstDouble = new List<double>();
 
 
@@ -1457,7 +1457,7 @@ namespace VCTBiz
                         {
                             return false;
                         }
-                        iGT = ToInteger32(strLine);
+                        iBSM = ToInteger32(strLine);
 
                        
                         ReadNextLine(sr,out strLine);
@@ -1468,24 +1468,23 @@ namespace VCTBiz
                         ReadNextLine(sr,out strLine);
 
                         ReadNextLine(sr, out strLine);
-                        tableType = strLine;
+                        fontName = strLine;
 
                         ReadNextLine(sr,out strLine);
-                        tableCode = strLine;
-
-                        ReadNextLine(sr,out strLine);
-                        annoString = strLine;
-
-                        ReadNextLine(sr,out strLine);
-                        // The field order follows ReadVCTAnnotation's writes. The eighth line, the
-                        // character spacing, is stored in x and passed on as the interval.
-                        fontSize = ToDouble(strLine);
-
-                        ReadNextLine(sr,out strLine);
-                        x = ToDouble(strLine);
+                        color = strLine;
 
                         ReadNextLine(sr,out strLine);
                         bxx = strLine;
+
+                        ReadNextLine(sr,out strLine);
+                        // The field order follows ReadVCTAnnotation's writes.
+                        fontSize = ToDouble(strLine);
+
+                        ReadNextLine(sr,out strLine);
+                        interval = ToDouble(strLine);
+
+                        ReadNextLine(sr,out strLine);
+                        content = strLine;
 
                         ReadNextLine(sr,out strLine);
 
@@ -1508,14 +1507,14 @@ namespace VCTBiz
     
                         AnnoPoint pnt = new AnnoPoint(LstDouble[0], LstDouble[1], LstDouble[2]);
 
-                        MyAnno anno = new MyAnno(tableType, tableCode, annoString, fontSize, x, bxx, pnt);
-                        if (!dicAnnos.ContainsKey(iGT))
+                        MyAnno anno = new MyAnno(fontName, color, bxx, fontSize, interval, content, pnt);
+                        if (!dicAnnos.ContainsKey(iBSM))
                         {
-                            dicAnnos.Add(iGT, anno);
+                            dicAnnos.Add(iBSM, anno);
                         }
                         else
                         {
-                            ShowProgress("LOG同一类注记要素标识码重复，重复的值为" + iGT, -1, -1);
+                            ShowProgress("LOG同一类注记要素标识码重复，重复的值为" + iBSM, -1, -1);
                         }
                     }
                     sr.Close();
@@ -1538,7 +1537,7 @@ namespace VCTBiz
             {
                 dicAttris.Clear();
                 string strLine = string.Empty;
-                int iGT = 0;
+                int iBSM = 0;
                 using (StreamReader sr = new StreamReader(file, Encoding.GetEncoding("GB2312")))
                 {
                     while (ReadLine(sr,out strLine))
@@ -1547,18 +1546,18 @@ namespace VCTBiz
                         {
                             return false;
                         }
-                        iGT = GetBsmFromAttriLine(strLine);
+                        iBSM = GetBsmFromAttriLine(strLine);
                         // A value of -1 from GetBsmFromAttriLine means the identifier could not be
                         // read, and the row is skipped. For duplicates the first row is kept,
                         // silently.
-                        if (iGT == -1)
+                        if (iBSM == -1)
                         {
                             continue;
                         }
 
-                        if (!dicAttris.ContainsKey(iGT))
+                        if (!dicAttris.ContainsKey(iBSM))
                         {
-                            dicAttris.Add(iGT, strLine);
+                            dicAttris.Add(iBSM, strLine);
                         }
                     }
                     sr.Close();
@@ -1581,7 +1580,7 @@ namespace VCTBiz
             {
                 dicLines.Clear();
                 string strLine = string.Empty;
-                int iGT = 0;
+                int iBSM = 0;
 
                 int iNum = 0;
 
@@ -1592,7 +1591,7 @@ namespace VCTBiz
                 {
                     while (ReadLine(sr, out strLine))
                     {
-                        iGT = ToInteger32(strLine);
+                        iBSM = ToInteger32(strLine);
 
                         ReadLine(sr, out strLine);
 
@@ -1606,7 +1605,7 @@ namespace VCTBiz
                         // A null list loads every line. Otherwise only the listed identifiers are
                         // kept, but every vertex line is still read so the stream stays aligned
                         // with the next record.
-                        shouldRead = listBSM == null || listBSM.Contains(iGT);
+                        shouldRead = listBSM == null || listBSM.Contains(iBSM);
                         if (shouldRead)
                         {
                             // ln is reassigned only for wanted records, so skipped records never
@@ -1625,20 +1624,20 @@ namespace VCTBiz
                                 }
                                 else
                                 {
-                                    ShowProgress("LOG标识码为" + iGT + "的线要素坐标维数有误 " + strLine, -1, -1);
+                                    ShowProgress("LOG标识码为" + iBSM + "的线要素坐标维数有误 " + strLine, -1, -1);
                                 }
                             }
                         }
 
                         if (shouldRead)
                         {
-                            if (!dicLines.ContainsKey(iGT))
+                            if (!dicLines.ContainsKey(iBSM))
                             {
-                                dicLines.Add(iGT, ln);
+                                dicLines.Add(iBSM, ln);
                             }
                             else
                             {
-                                ShowProgress("LOG同一类线要素标识码重复，重复的值为" + iGT, -1, -1);
+                                ShowProgress("LOG同一类线要素标识码重复，重复的值为" + iBSM, -1, -1);
                             }
                         }
                     }
@@ -1666,7 +1665,7 @@ namespace VCTBiz
                     return false;
                 }
 
-                bool blnVal;
+                bool needImport;
                 DateTime d1;
                 BeforeLayerImpArgs arg1;
                 LayerCheckArgs arg2;
@@ -1676,7 +1675,7 @@ namespace VCTBiz
                     {
                         return false;
                     }
-                    blnVal = false;
+                    needImport = false;
                     // With OnlyMapedLayer set, a layer is imported only when it is some mapping's
                     // source layer; a null LayerMap then imports nothing.
                     if (OnlyMapedLayer)
@@ -1687,7 +1686,7 @@ namespace VCTBiz
                             {
                                 if (layer.LayerName == layerMap.SourceLayer)
                                 {
-                                    blnVal = true;
+                                    needImport = true;
                                     break;
                                 }
                             }
@@ -1695,10 +1694,10 @@ namespace VCTBiz
                     }
                     else
                     {
-                        blnVal = true;
+                        needImport = true;
                     }
 
-                    if (blnVal)
+                    if (needImport)
                     {
                         d1 = DateTime.Now;
                         // StartImport is called before the cancel checks, so every started layer
@@ -1709,17 +1708,17 @@ namespace VCTBiz
                         BeforeLayerImport(this.GetTargetLayerName(layer.LayerName), arg1);
                         if (arg1.Cancel)
                         {
-                            blnVal = false;
+                            needImport = false;
                         }
                         arg2 = new LayerCheckArgs();
                         arg2.layer = layer;
                         CheckLayerField(layer.LayerName, arg2);
                         if (arg2.Cancel)
                         {
-                            blnVal = false;
+                            needImport = false;
                         }
 
-                        if (!blnVal)
+                        if (!needImport)
                         {
                             this.FinishImport(GetTargetLayerName(layer.LayerName), 0, 0, DateTime.Now - d1);
                         }
@@ -1973,15 +1972,15 @@ namespace VCTBiz
                     if (bsm == 0)
                         return;
 
-                    bool bread = false;
+                    bool bFind = false;
                     string idxFile = GetTmpFileName(lineYsdm, "L", ".idx");
                     if (File.Exists(idxFile))
                     {
-                        bread = FindBSMFromIdxFile(idxFile, bsm);
+                        bFind = FindBSMFromIdxFile(idxFile, bsm);
                     }
                     //如果在同要素代码标识码中没有找到构面的线，则在所有的线中寻找
                    
-                    if (!bread)
+                    if (!bFind)
                     {
                         // The pattern plus the length check keep only names made of "L" and
                         // exactly ten code characters, which excludes attribute and other
@@ -1991,8 +1990,8 @@ namespace VCTBiz
                         {
                             if (Path.GetFileNameWithoutExtension(f).Length != 11)
                                 continue;
-                            bread = FindBSMFromIdxFile(f, bsm);
-                            if (bread)
+                            bFind = FindBSMFromIdxFile(f, bsm);
+                            if (bFind)
                             {
                                 idxFile = f;
                                 break;
@@ -2000,7 +1999,7 @@ namespace VCTBiz
 
                         }
                     }
-                    if (!bread)
+                    if (!bFind)
                         return;
                     
                     string lineFile = Path.ChangeExtension(idxFile, ".dat");
@@ -2265,26 +2264,26 @@ namespace VCTBiz
                     return;
                 }
                 
-                bool bread=false;
+                bool bFind=false;
                 string idxFile = GetTmpFileName(lineYsdm, "L", ".idx");
                 if (File.Exists(idxFile))
                 {
-                    bread = FindBSMFromIdxFile(idxFile, bsm);
+                    bFind = FindBSMFromIdxFile(idxFile, bsm);
                 }
                 //如果在同要素代码标识码中没有找到构面的线，则在所有的线中寻找
-                if (bread==false && lineYsdm != ysdm)
+                if (bFind==false && lineYsdm != ysdm)
                 {
                     idxFile = this.GetTmpFileName(ysdm, "L", ".idx");
                     if (File.Exists(idxFile))
                     {
-                        bread = FindBSMFromIdxFile(idxFile, bsm);
+                        bFind = FindBSMFromIdxFile(idxFile, bsm);
                     }
-                    if (bread)
+                    if (bFind)
                     {
                         lineYsdm = ysdm;
                     }
                 }
-                if (bread == false)
+                if (bFind == false)
                 {
 
                     string[] files = Directory.GetFiles(TMPFilePath, "L??????????.idx", SearchOption.TopDirectoryOnly);
@@ -2292,8 +2291,8 @@ namespace VCTBiz
                     {
                         if (Path.GetFileNameWithoutExtension(f).Length != 11)
                             continue;
-                        bread = FindBSMFromIdxFile(f, bsm);
-                        if (bread)
+                        bFind = FindBSMFromIdxFile(f, bsm);
+                        if (bFind)
                         {
                             idxFile = f;
                             break;
@@ -2301,7 +2300,7 @@ namespace VCTBiz
 
                     }
                 }
-                if (!bread)
+                if (!bFind)
                 {
                     ShowProgress(layer.LayerName + "未找到构面的线层", -1, -1);
                     return;
@@ -2378,7 +2377,7 @@ namespace VCTBiz
                 int iImported = 0;
                 string strVal = string.Empty;
                 MyPoint mPoint = null;
-                int iGT = -1;
+                int iBSM = -1;
                 string strLine = string.Empty;
                 sr = new FileReader(attriFile);
                 while (sr.ReadLine(out strLine))
@@ -2391,19 +2390,19 @@ namespace VCTBiz
                         ShowProgress("", layerTCount, layerICount);
                     }
                     GetSubString(strLine, m_Delimiter, lstString);
-                    iGT = ToInteger32(lstString[0]);
-                    if (iGT == -1)
+                    iBSM = ToInteger32(lstString[0]);
+                    if (iBSM == -1)
                     {
                         ShowProgress("LOG" + attriTable + "标识码描述错误，标识码为" + lstString[0], -1, -1);
                         continue;
                     }
-                    if (dicPoints.ContainsKey(iGT))
+                    if (dicPoints.ContainsKey(iBSM))
                     {
-                        mPoint = dicPoints[iGT];
+                        mPoint = dicPoints[iBSM];
                     }
                     else
                     {
-                        ShowProgress("LOG" + attriTable + "标识码为" + iGT + "的要素缺少图形描述部分", -1, -1);
+                        ShowProgress("LOG" + attriTable + "标识码为" + iBSM + "的要素缺少图形描述部分", -1, -1);
                         continue;
                     }
 
@@ -2411,7 +2410,7 @@ namespace VCTBiz
 
                     if (pPoint == null)
                     {
-                        ShowProgress("LOG" + attriTable + "标识码为" + iGT + "的要素图形构建失败", -1, -1);
+                        ShowProgress("LOG" + attriTable + "标识码为" + iBSM + "的要素图形构建失败", -1, -1);
                         continue;
                     }
 
@@ -2458,7 +2457,7 @@ namespace VCTBiz
                     }
                     catch (Exception er)
                     {
-                        ShowProgress("LOG标识码为" + iGT + "的要素导入失败：" + er.Message, -1, -1);
+                        ShowProgress("LOG标识码为" + iBSM + "的要素导入失败：" + er.Message, -1, -1);
                     }
                     // After a failed insert iImported does not change, so this flush can repeat on
                     // consecutive rows at the same count, including at 0.
@@ -2529,7 +2528,7 @@ namespace VCTBiz
                 int iImported = 0;
                 string strVal = string.Empty;
                 MyLine mLine = null;
-                int iGT = -1;
+                int iBSM = -1;
                 string strLine = string.Empty;
                 sr = new FileReader(attriFile);
                 while (sr.ReadLine(out strLine))
@@ -2540,25 +2539,25 @@ namespace VCTBiz
                         ShowProgress("", layerTCount, layerICount);
                     }
                     GetSubString(strLine, m_Delimiter, lstString);
-                    iGT = ToInteger32(lstString[0]);
-                    if (iGT == -1)
+                    iBSM = ToInteger32(lstString[0]);
+                    if (iBSM == -1)
                     {
                         ShowProgress("LOG" + attriTable + "标识码描述错误，标识码为" + lstString[0], -1, -1);
                         continue;
                     }
-                    if (dicLines.ContainsKey(iGT))
+                    if (dicLines.ContainsKey(iBSM))
                     {
-                        mLine = dicLines[iGT];
+                        mLine = dicLines[iBSM];
                     }
                     else
                     {
-                        ShowProgress("LOG" + attriTable + "标识码为" + iGT + "的要素缺少图形描述部分", -1, -1);
+                        ShowProgress("LOG" + attriTable + "标识码为" + iBSM + "的要素缺少图形描述部分", -1, -1);
                         continue;
                     }
                     pLine = mLine.ToESRIPolyline();
                     if (pLine == null)
                     {
-                        ShowProgress("LOG" + attriTable + "标识码为" + iGT + "的要素图形构建失败", -1, -1);
+                        ShowProgress("LOG" + attriTable + "标识码为" + iBSM + "的要素图形构建失败", -1, -1);
                         continue;
                     }
 
@@ -2601,7 +2600,7 @@ namespace VCTBiz
                     }
                     catch (Exception er)
                     {
-                        ShowProgress("LOG标识码为" + iGT + "的要素导入失败：" + er.Message, -1, -1);
+                        ShowProgress("LOG标识码为" + iBSM + "的要素导入失败：" + er.Message, -1, -1);
                     }
 
                     if (iImported % m_FlushCount == 0)
@@ -2660,13 +2659,13 @@ namespace VCTBiz
                 IPolygon pPolygon = null;
                 int iImported = 0;
                 string strVal = string.Empty;
-                int iGT = -1;
+                int iBSM = -1;
                 MyPolygon mPolygon=null;
                 pCursor=pFeatureClass.Insert(true);
                 IFeatureBuffer pFeatureBuffer = null;
                 string strLine = string.Empty;
                 
-                IDictionary<int, MyLine> NewLine;
+                IDictionary<int, MyLine> dicLineXtra;
                 sr = new FileReader(attriFile);
                 while (sr.ReadLine(out strLine))
                 {
@@ -2676,28 +2675,28 @@ namespace VCTBiz
                         ShowProgress("", layerTCount, layerICount);
                     }
                     GetSubString(strLine, m_Delimiter, lstString);
-                    iGT = ToInteger32(lstString[0]);
-                    if (iGT == -1)
+                    iBSM = ToInteger32(lstString[0]);
+                    if (iBSM == -1)
                     {
                         ShowProgress("LOG" + attriTable + "标识码描述错误，标识码为" + lstString[0], -1, -1);
                         continue;
                     }
-                    if (dicPolygons.ContainsKey(iGT))
+                    if (dicPolygons.ContainsKey(iBSM))
                     {
-                        mPolygon = dicPolygons[iGT];
+                        mPolygon = dicPolygons[iBSM];
                     }
                     else
                     {
-                        ShowProgress("LOG" + attriTable + "标识码为" + iGT + "的要素缺少图形描述", -1, -1);
+                        ShowProgress("LOG" + attriTable + "标识码为" + iBSM + "的要素缺少图形描述", -1, -1);
                         continue;
                     }
-                    NewLine = null;
+                    dicLineXtra = null;
                     // ConstructPolygon2 builds rings from the referenced lines and, on failure,
                     // writes its reason into strLine, which is then logged.
-                    pPolygon = ConstructPolygon2(ref mPolygon, ref dicLines,ref  NewLine, ref strLine);
+                    pPolygon = ConstructPolygon2(ref mPolygon, ref dicLines,ref  dicLineXtra, ref strLine);
                     if (pPolygon == null)
                     {
-                        ShowProgress("LOG" + attriTable + "标识码为" + iGT + "的要素图形构建失败 "+strLine, -1, -1);
+                        ShowProgress("LOG" + attriTable + "标识码为" + iBSM + "的要素图形构建失败 "+strLine, -1, -1);
                         continue;
                     }
                     // The point-count limit is checked after construction, and an oversized
@@ -2707,7 +2706,7 @@ namespace VCTBiz
                         IPointCollection pc = pPolygon as IPointCollection;
                         if (pc.PointCount > MaxPointCount)
                         {
-                            ShowProgress("LOG" + attriTable + "标识码为" + iGT + "的要素图形点数超限", -1, -1);
+                            ShowProgress("LOG" + attriTable + "标识码为" + iBSM + "的要素图形点数超限", -1, -1);
                             continue;
                         }
                     }
@@ -2751,7 +2750,7 @@ namespace VCTBiz
                     }
                     catch (Exception er)
                     {
-                        ShowProgress("LOG标识码为" + iGT + "的要素导入失败：" + er.Message, -1, -1);
+                        ShowProgress("LOG标识码为" + iBSM + "的要素导入失败：" + er.Message, -1, -1);
                     }
                     if (iImported % m_FlushCount == 0)
                     {
@@ -2820,7 +2819,7 @@ namespace VCTBiz
                 MyAnno anno=null;
                 int iImported = 0;
                 string strVal = string.Empty;
-                int iGT = -1;
+                int iBSM = -1;
                 ITextElement pEle = new TextElementClass();
                 IElement pElement = pEle as IElement;
                 string strLine = string.Empty;
@@ -2835,25 +2834,25 @@ namespace VCTBiz
                     }
 
                     GetSubString(strLine, m_Delimiter, lstString);
-                    iGT = ToInteger32(lstString[0]);
-                    if (iGT == -1)
+                    iBSM = ToInteger32(lstString[0]);
+                    if (iBSM == -1)
                     {
                         ShowProgress("LOG" + attriTable + "标识码描述错误，标识码为" + lstString[0], -1, -1);
                         continue;
                     }
-                    if (dic.ContainsKey(iGT))
+                    if (dic.ContainsKey(iBSM))
                     {
-                        anno = dic[iGT];
+                        anno = dic[iBSM];
                     }
                     else
                     {
-                        ShowProgress("LOG" + attriTable + "标识码为" + iGT + "的要素缺少图形描述", -1, -1);
+                        ShowProgress("LOG" + attriTable + "标识码为" + iBSM + "的要素缺少图形描述", -1, -1);
                         continue;
                     }
                     pElement = ConstructAnno(ref anno, ref strLine);
                     if (pElement == null)
                     {
-                        ShowProgress("LOG" + attriTable + "标识码为" + iGT + "的要素构建失败 " + strLine, -1, -1);
+                        ShowProgress("LOG" + attriTable + "标识码为" + iBSM + "的要素构建失败 " + strLine, -1, -1);
                         continue;
                     }
 
@@ -2944,7 +2943,7 @@ namespace VCTBiz
                 IFeatureBuffer pFeatureBuffer = null;
                 IPolyline pLine = null;
                 int iImported = 0;
-                int iGT = -1;
+                int iBSM = -1;
                 // One MyLine is reused and cleared per record, so nothing from a previous line
                 // carries over.
                 MyLine mLine = new MyLine();
@@ -2959,7 +2958,7 @@ namespace VCTBiz
                     {
                         ShowProgress("", layerTCount, layerICount);
                     }
-                    iGT = ToInteger32(strLine);
+                    iBSM = ToInteger32(strLine);
                     // Skips feature code, code and sub-code and lands on the vertex count,
                     // matching the record layout written by ReadVCTLine.
                     sr.ReadLine(out strLine);
@@ -2978,22 +2977,22 @@ namespace VCTBiz
                         }
                         else
                         {
-                            ShowProgress("LOG标识码为" + iGT + "的线要素坐标维数有误 " + strLine, -1, -1);
+                            ShowProgress("LOG标识码为" + iBSM + "的线要素坐标维数有误 " + strLine, -1, -1);
                         }
                     }
                     // Vertex lines are consumed before this check so that a line with no
                     // attributes does not misalign the stream.
-                    if (!dicAttris.ContainsKey(iGT))
+                    if (!dicAttris.ContainsKey(iBSM))
                     {
-                        ShowProgress("LOG" + attriTable + "标识码为" + iGT + "的要素缺少属性", -1, -1);
+                        ShowProgress("LOG" + attriTable + "标识码为" + iBSM + "的要素缺少属性", -1, -1);
                         continue;
                     }
-                    GetSubString(dicAttris[iGT], m_Delimiter, sParts);
+                    GetSubString(dicAttris[iBSM], m_Delimiter, sParts);
                     
                     pLine = mLine.ToESRIPolyline();
                     if (pLine == null)
                     {
-                        ShowProgress("LOG" + attriTable + "标识码为" + iGT + "的要素图形构建失败", -1, -1);
+                        ShowProgress("LOG" + attriTable + "标识码为" + iBSM + "的要素图形构建失败", -1, -1);
                         continue;
                     }
                     pFeatureBuffer = pFeatureClass.CreateFeatureBuffer();
@@ -3032,7 +3031,7 @@ namespace VCTBiz
                     }
                     catch (Exception er)
                     {
-                        ShowProgress("LOG标识码为" + iGT + "的要素导入失败：" + er.Message, -1, -1);
+                        ShowProgress("LOG标识码为" + iBSM + "的要素导入失败：" + er.Message, -1, -1);
                     }
                     if (iImported % m_FlushCount == 0)
                     {
@@ -3067,7 +3066,7 @@ namespace VCTBiz
             IDictionary<int, string> dicAttri = null;
             IDictionary<int, MyPolygon> objPolygons = null;
             IList<IDictionary<int, MyPolygon>> lstPolygons = null;
-            IDictionary<int, MyLine> NewLine = null;
+            IDictionary<int, MyLine> dicLineXtra = null;
             IDictionary<int, MyLine> dicLines = null;
             List<int> lBsm = null;
             IFeatureCursor pCursor = null;
@@ -3160,18 +3159,18 @@ namespace VCTBiz
                     // lines. The file is reread from the start for every batch.
                     ReadLineFile(lineFile,"", ref dicLines,ref lBsm);
 
-                    foreach (int iGt in lstLayerPoly.Keys)
+                    foreach (int iBSM in lstLayerPoly.Keys)
                     {
                         layerICount++;
                         if (layerICount % m_TrigerEventCount == 0)
                         {
                             ShowProgress("", layerTCount, layerICount);
                         }
-                        MyPolygon p = lstLayerPoly[iGt];
-                        pPolygon = ConstructPolygon2(ref p, ref dicLines, ref NewLine, ref record);
+                        MyPolygon p = lstLayerPoly[iBSM];
+                        pPolygon = ConstructPolygon2(ref p, ref dicLines, ref dicLineXtra, ref record);
                         if (pPolygon == null)
                         {
-                            ShowProgress("LOG" + attriTable + "标识码为" + iGt + "的要素图形构建失败 " + record, -1, -1);
+                            ShowProgress("LOG" + attriTable + "标识码为" + iBSM + "的要素图形构建失败 " + record, -1, -1);
                             continue;
                         }
                         
@@ -3180,19 +3179,19 @@ namespace VCTBiz
                             IPointCollection pc = pPolygon as IPointCollection;
                             if (pc.PointCount > MaxPointCount)
                             {
-                                ShowProgress("LOG" + attriTable + "标识码为" + iGt + "的要素图形点数超限", -1, -1);
+                                ShowProgress("LOG" + attriTable + "标识码为" + iBSM + "的要素图形点数超限", -1, -1);
                                 continue;
                             }
                         }
                         // Geometry is built and checked before the attribute lookup. A polygon
                         // with no attribute row is therefore reported only after its shape was
                         // constructed successfully.
-                        if (!dicAttri.ContainsKey(iGt))
+                        if (!dicAttri.ContainsKey(iBSM))
                         {
-                            ShowProgress("LOG" + attriTable + "标识码为" + iGt + "的要素缺少属性", -1, -1);
+                            ShowProgress("LOG" + attriTable + "标识码为" + iBSM + "的要素缺少属性", -1, -1);
                             continue;
                         }
-                        string strAtri = dicAttri[iGt];
+                        string strAtri = dicAttri[iBSM];
                         GetSubString(strAtri, m_Delimiter, lstString);
                        
                         pFeatureBuffer = pFeatureClass.CreateFeatureBuffer();
@@ -3240,7 +3239,7 @@ namespace VCTBiz
                         }
                         catch (Exception er)
                         {
-                            ShowProgress("LOG" + attriTable + "标识码为" + iGt + "的要素导入失败：" + er.Message, -1, -1);
+                            ShowProgress("LOG" + attriTable + "标识码为" + iBSM + "的要素导入失败：" + er.Message, -1, -1);
                         }
                         if (iImported % m_FlushCount == 0)
                         {
