@@ -2724,7 +2724,7 @@ namespace VCTBiz
                             pPolygon.Project(m_ExportSpatialRef);
                         }
 
-                        pFeatureBuffer.Shape = (IGeometry)pPolygon;
+                        pFeatureBuffer.Shape = pPolygon;
                     }
                     catch
                     {
@@ -3208,7 +3208,7 @@ namespace VCTBiz
                                 pPolygon.Project(m_ExportSpatialRef);
                             }
 
-                            pFeatureBuffer.Shape = (IGeometry)pPolygon;
+                            pFeatureBuffer.Shape = pPolygon;
                         }
                         catch
                         {

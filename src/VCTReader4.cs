@@ -87,8 +87,6 @@ namespace VCTBiz
         public override bool Exe()
         {
 
-            DateTime Tick1 = DateTime.Now;
-
             try
             {
                 ShowProgress("正在读取VCT...", -1, -1);
@@ -158,7 +156,6 @@ namespace VCTBiz
 
                 //导入数据
                 if (!ExecuteExport()) return false;
-                TimeSpan UseTime = DateTime.Now - Tick1;
 
             }
             finally
@@ -176,7 +173,6 @@ namespace VCTBiz
         /// </summary>
         public ISpatialReference GetSpatialReference()
         {
-            DateTime Tick1 = DateTime.Now;
 
 
             try
@@ -240,7 +236,6 @@ namespace VCTBiz
                     Directory.CreateDirectory(TMPFilePath);
                 }
 
-                DateTime Tick1 = DateTime.Now;
 
                 //读取VCT头文件
                 if (ReadVCTHead() == false) return false;
@@ -1044,7 +1039,6 @@ namespace VCTBiz
             {
                 CurYSDM = "-1";
                 string sline = string.Empty;
-                IList<string> Fields = new List<string>();
                 int bsm = -1;
                 string ysdm = string.Empty;
                 while (ReadLine(out sline))
@@ -1400,7 +1394,6 @@ namespace VCTBiz
 
                 string sline = string.Empty;
                 int bsm = 0;
-                string ysm = string.Empty;
                 string content = string.Empty;
                 string fontName = string.Empty;
                 string fontColor = string.Empty;
@@ -2319,7 +2312,7 @@ namespace VCTBiz
                         ShowProgress("LOG" + attriTable + "标识码为" + bsm + "的要素缺少图形描述部分", -1, -1);
                         continue;
                     }
-                    pPoint = ((MyPoint)mp).ToESRIPoint();
+                    pPoint = mp.ToESRIPoint();
                     if (pPoint == null)
                     {
                         ShowProgress("LOG" + attriTable + "标识码为" + bsm + "的要素图形构建失败", -1, -1);
@@ -2339,7 +2332,7 @@ namespace VCTBiz
                         {
                             pPoint.Project(m_ExportSpatialRef);
                         }
-                        featureBuffer.Shape = (IGeometry)pPoint;
+                        featureBuffer.Shape = pPoint;
                     }
                     catch { }
 
@@ -2466,7 +2459,7 @@ namespace VCTBiz
                         ShowProgress("LOG" + attriTable + "标识码为" + bsm + "的要素缺少图形描述部分", -1, -1);
                         continue;
                     }
-                    pLine = ((MyLine)ml).ToESRIPolyline();
+                    pLine = ml.ToESRIPolyline();
                     if (pLine == null)
                     {
                         ShowProgress("LOG" + attriTable + "标识码为" + bsm + "的要素图形构建失败", -1, -1);
@@ -2483,7 +2476,7 @@ namespace VCTBiz
                         {
                             pLine.Project(m_ExportSpatialRef);
                         }
-                        featureBuffer.Shape = (IGeometry)pLine;
+                        featureBuffer.Shape = pLine;
                     }
                     catch { }
                     fieldsCount2 = Math.Min(fieldsCount, records.Count);
@@ -2634,7 +2627,7 @@ namespace VCTBiz
                         {
                             pPolygon.Project(m_ExportSpatialRef);
                         }
-                        featureBuffer.Shape = (IGeometry)pPolygon;
+                        featureBuffer.Shape = pPolygon;
                     }
                     catch { }
                     fieldsCount2 = Math.Min(fieldsCount, records.Count);
@@ -2916,7 +2909,7 @@ namespace VCTBiz
                         {
                             pLine.Project(m_ExportSpatialRef);
                         }
-                        featureBuffer.Shape = (IGeometry)pLine;
+                        featureBuffer.Shape = pLine;
                     }
                     catch { }
                     fieldsCount2 = Math.Min(fieldsCount, records.Count);
@@ -3108,7 +3101,7 @@ namespace VCTBiz
                             {
                                 pPolygon.Project(m_ExportSpatialRef);
                             }
-                            featureBuffer.Shape = (IGeometry)pPolygon;
+                            featureBuffer.Shape = pPolygon;
                         }
                         catch { }
                         fieldsCount2 = Math.Min(fieldsCount, records.Count);
@@ -3228,7 +3221,7 @@ namespace VCTBiz
                 catch
                 {
                 }
-                pElement.Geometry = (IGeometry)pPoint;
+                pElement.Geometry = pPoint;
 
                 pTextElement.Text = pAnno.AnnoContent;
                 // The third value of the position line becomes the text angle.
