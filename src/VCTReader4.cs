@@ -302,7 +302,7 @@ namespace VCTBiz
                     {
                         break;
                     }
-                    // A point record is seven lines: identifier, feature code, two further lines,
+                    // A point record is five lines: identifier, feature code, two further lines,
                     // and a coordinate line. The first value on the coordinate line is passed to
                     // RecDH.
                     bsm = sline;
@@ -1394,12 +1394,12 @@ namespace VCTBiz
 
                 string sline = string.Empty;
                 int bsm = 0;
-                string content = string.Empty;
                 string fontName = string.Empty;
-                string fontColor = string.Empty;
-                double fontSize = 0;
-                double fontSpace = 0;
+                string color = string.Empty;
                 string bxx = string.Empty;
+                double fontSize = 0;
+                double interval = 0;
+                string content = string.Empty;
                 IList<double> Xys = new List<double>();
 
                 using (StreamReader sr = new StreamReader(file, Encoding.GetEncoding("GB2312")))
@@ -1414,17 +1414,17 @@ namespace VCTBiz
                         ysdm = sline;
                         ReadNextLine(sr, out sline);
                         ReadNextLine(sr, out sline);
-                        content = sline;
-                        ReadNextLine(sr, out sline);
                         fontName = sline;
                         ReadNextLine(sr, out sline);
-                        fontColor = sline;
+                        color = sline;
+                        ReadNextLine(sr, out sline);
+                        bxx = sline;
                         ReadNextLine(sr, out sline);
                         fontSize = ToDouble(sline);
                         ReadNextLine(sr, out sline);
-                        fontSpace = ToDouble(sline);
+                        interval = ToDouble(sline);
                         ReadNextLine(sr, out sline);
-                        bxx = sline;
+                        content = sline;
                         ReadNextLine(sr, out sline);
                         // This line is read and parsed but its value is discarded. It only needs
                         // to be consumed so the position line follows.
@@ -1441,7 +1441,7 @@ namespace VCTBiz
                         if (Canceled) return false;
 
                         AnnoPoint pPoint = new AnnoPoint(Xys[0], Xys[1], Xys[2]);
-                        MyAnno pAnno = new MyAnno(content, fontName, fontColor, fontSize, fontSpace, bxx, pPoint);
+                        MyAnno pAnno = new MyAnno(fontName, color, bxx, fontSize, interval, content, pPoint);
                         if (!dicAnnos.ContainsKey(bsm))
                         {
                             dicAnnos.Add(bsm, pAnno);
@@ -2971,8 +2971,8 @@ namespace VCTBiz
             IDictionary<int, string> dicAttris = null;
             IDictionary<int, MyPolygon> tmpPolygons = null;
             List<IDictionary<int, MyPolygon>> lstPolygons = null;
-            IDictionary<int, MyLine> pGeoLines = null;
-            IDictionary<int, MyLine> pLineTmp = null;
+            IDictionary<int, MyLine> dicLineXtra = null;
+            IDictionary<int, MyLine> dicLines = null;
             List<int> lstBSM = null;
 
             IFeatureCursor featureCursor = null;
@@ -3006,7 +3006,7 @@ namespace VCTBiz
                 ReadAttributeFile(attriFile, ref dicAttris);
 
                 lstPolygons = new List<IDictionary<int, MyPolygon>>();
-                pLineTmp = new Dictionary<int, MyLine>();
+                dicLines = new Dictionary<int, MyLine>();
 
                 #region 按属性数量批量处理数据
                 tmpPolygons = new Dictionary<int, MyPolygon>();
@@ -3049,9 +3049,9 @@ namespace VCTBiz
                                 lstBSM.Add(bsm);
                         }
                     }
-                    // pLineTmp is cleared and refilled with just this batch's lines, so polygons
+                    // dicLines is cleared and refilled with just this batch's lines, so polygons
                     // only see boundaries of their own batch.
-                    ReadLineFile(lineFile, "", ref pLineTmp, ref lstBSM);
+                    ReadLineFile(lineFile, "", ref dicLines, ref lstBSM);
                     #endregion
 
                     foreach(int ib in dicPoly.Keys)
@@ -3063,7 +3063,7 @@ namespace VCTBiz
                         }
 
                         mPolygon = dicPoly[ib];
-                        pPolygon = ConstructPolygon2(ref mPolygon, ref pLineTmp, ref pGeoLines, ref sRec);
+                        pPolygon = ConstructPolygon2(ref mPolygon, ref dicLines, ref dicLineXtra, ref sRec);
                         if (pPolygon == null)
                         {
                             ShowProgress("LOG" + attriTable + "标识码为" + ib + "的要素图形构建失败 " + sRec, -1, -1);
@@ -3166,10 +3166,10 @@ namespace VCTBiz
                     lstPolygons.Clear();
                     lstPolygons = null;
                 }
-                if (pLineTmp != null)
+                if (dicLines != null)
                 {
-                    pLineTmp.Clear();
-                    pLineTmp = null;
+                    dicLines.Clear();
+                    dicLines = null;
                 }
                 if (lstBSM != null)
                 {
