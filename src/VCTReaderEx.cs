@@ -27,7 +27,6 @@ namespace VCTBiz
         {
             try
             {
-                DateTime dtStart = DateTime.Now;
 
                 //读取VCT文件头
                 if (!ReadVCTHead()) return false;
@@ -221,7 +220,6 @@ namespace VCTBiz
                 int nPntID;
                 double x;
                 double y;
-                String strLayerCode = String.Empty;
                 String strYsdm;
 
                 IList<double> ilDW = new List<Double>();
@@ -372,7 +370,6 @@ namespace VCTBiz
 
                 int nLinID;
                 int nLinksNum;
-                String strLayerCode = String.Empty;
                 IList<double> ilDW = new List<Double>();
 
                 if (cmd == null)
@@ -530,7 +527,6 @@ namespace VCTBiz
                 }
 
                 int nPlyID;
-                String strLayerCode = String.Empty;
                 int nLinksNum = -1;
                 double pX = 0;
                 String strYsdm = "-1";
