@@ -15,7 +15,7 @@ namespace VCTBiz
         OleDbConnection mdbConn;
         OleDbCommand cmd;
         // 绑定参数还是直接用Sql
-        private bool UserSqlParaBind = true;
+        private bool UseSqlParaBind = true;
 
         public VCTReaderEx(string vctFilePath)
             : base(vctFilePath)
@@ -235,7 +235,7 @@ namespace VCTBiz
                                                 "VALUES(?,?,?,?)";
 
                 cmd.Parameters.Clear();
-                if (UserSqlParaBind)
+                if (UseSqlParaBind)
                 {
                     AddParameter(cmd, OleDbType.Integer, DBNull.Value);
                     AddParameter(cmd, OleDbType.Integer, DBNull.Value);
@@ -309,7 +309,7 @@ namespace VCTBiz
 
                     try
                     {
-                        if (UserSqlParaBind)
+                        if (UseSqlParaBind)
                         {
 
                             // The parameters are bound by position to the column order in
@@ -383,7 +383,7 @@ namespace VCTBiz
                                                 "VALUES(?,?,?,?)";
 
                 cmd.Parameters.Clear();
-                if (UserSqlParaBind)
+                if (UseSqlParaBind)
                 {
                     AddParameter(cmd, OleDbType.Integer, DBNull.Value);
                     AddParameter(cmd, OleDbType.Integer, DBNull.Value);
@@ -462,7 +462,7 @@ namespace VCTBiz
 
                         try
                         {
-                            if (UserSqlParaBind)
+                            if (UseSqlParaBind)
                             {
 
                                 // Each vertex becomes its own row with the same BSM (nLinID). ID
@@ -545,7 +545,7 @@ namespace VCTBiz
                                                 "VALUES(?,?,?)";
 
                 cmd.Parameters.Clear();
-                if (UserSqlParaBind)
+                if (UseSqlParaBind)
                 {
                     AddParameter(cmd, OleDbType.Integer, DBNull.Value);
                     AddParameter(cmd, OleDbType.Integer, DBNull.Value);
@@ -628,7 +628,7 @@ namespace VCTBiz
 
                             try
                             {
-                                if (UserSqlParaBind)
+                                if (UseSqlParaBind)
                                 {
 
                                     // A polygon row is ID, polygon BSM and one arc BSM (LINEBSM).
@@ -695,8 +695,8 @@ namespace VCTBiz
                 if (Canceled) return false;
 
                 int nBSM;
-                double fltFontSize;
-                double fltFontInterval;
+                double x;
+                double y;
                 String strYsdm = String.Empty;
                 IList<double> ilDW = new List<Double>();
 
@@ -710,7 +710,7 @@ namespace VCTBiz
                 string strSQL = @"insert into {0} " +
                                       "VALUES(?,?,?,?,?,?,?,?,?,?)";
                 cmd.Parameters.Clear();
-                if (UserSqlParaBind)
+                if (UseSqlParaBind)
                 {
                     AddParameter(cmd, OleDbType.Integer, DBNull.Value);
                     AddParameter(cmd, OleDbType.Integer, DBNull.Value);
@@ -765,27 +765,27 @@ namespace VCTBiz
                     }
                     if (CurLayer == null || CurAnnos == null)
                     {
-                        // Nine lines follow the ID and code: one unused line, content, two text
-                        // fields, two numbers, font name, type, and position. These must stay in
+                        // Nine lines follow the ID and code: one unused line, font name, colour,
+                        // style, size, interval, content, type, and position. These must stay in
                         // step with the reads below.
                         ReadLine(out sLine, 9);
                         continue;
                     }
                     ReadNextLine(out sLine);
+                    ReadNextLine(out sLine);//字体名称
+                    String strFontName = sLine;
+                    ReadNextLine(out sLine);
+                    String strColor = sLine;
+                    ReadNextLine(out sLine);
+                    String strBXX = sLine;
+                    ReadNextLine(out sLine);
+                    double dblFontSize = ToDouble(sLine);
+
+                    ReadNextLine(out sLine);
+                    double dblInterval = ToDouble(sLine);
+
                     ReadNextLine(out sLine);//注记内容
                     String strContent = sLine;
-                    ReadNextLine(out sLine);
-                    String strHizeName = sLine;
-                    ReadNextLine(out sLine);
-                    String strLength = sLine;
-                    ReadNextLine(out sLine);
-                    double m_LabelHeight = ToDouble(sLine);
-
-                    ReadNextLine(out sLine);
-                    double m_LabelLength = ToDouble(sLine);
-
-                    ReadNextLine(out sLine);//字体类型
-                    String strFontName = sLine;
 
                     ReadNextLine(out sLine);//获取注记要素类型(未使用，保留)
                     // The type value is parsed and then discarded. The line is read only so that
@@ -803,38 +803,37 @@ namespace VCTBiz
 
                     if (Canceled) return false;
 
-                    // The position line is x,y,angle. The names fltFontSize and fltFontInterval
-                    // fill the X and Y parameter slots.
-                    fltFontSize = ilDW[0];
-                    fltFontInterval = ilDW[1];
-                    RecDH(ref fltFontSize);
+                    // The position line is x,y,angle.
+                    x = ilDW[0];
+                    y = ilDW[1];
+                    RecDH(ref x);
                     if (!CurAnnos.ContainsKey(nBSM))
                     {
-                        CurAnnos.Add(nBSM, new MyAnno(strContent, strHizeName, strLength, m_LabelHeight, m_LabelLength, strFontName, new AnnoPoint(fltFontSize, fltFontInterval, ilDW[2])));
+                        CurAnnos.Add(nBSM, new MyAnno(strFontName, strColor, strBXX, dblFontSize, dblInterval, strContent, new AnnoPoint(x, y, ilDW[2])));
                     }
                     try
                     {
-                        if (UserSqlParaBind)
+                        if (UseSqlParaBind)
                         {
                             // The order must match the annotation columns: ID, BSM, X, Y,
                             // FONTNAME, COLOR, BXX, FONTSIZE, TEXTINTERVAL, CONTENT. Values go in
-                            // by position, whatever the variable names say.
+                            // by position.
                             cmd.Parameters[0].Value = (++rowIndex);
                             cmd.Parameters[1].Value = nBSM;
-                            cmd.Parameters[2].Value = fltFontSize;
-                            cmd.Parameters[3].Value = fltFontInterval;
-                            cmd.Parameters[4].Value = strContent;
-                            cmd.Parameters[5].Value = strHizeName;
-                            cmd.Parameters[6].Value = strLength;
-                            cmd.Parameters[7].Value = m_LabelHeight;
-                            cmd.Parameters[8].Value = m_LabelLength;
-                            cmd.Parameters[9].Value = strFontName;
+                            cmd.Parameters[2].Value = x;
+                            cmd.Parameters[3].Value = y;
+                            cmd.Parameters[4].Value = strFontName;
+                            cmd.Parameters[5].Value = strColor;
+                            cmd.Parameters[6].Value = strBXX;
+                            cmd.Parameters[7].Value = dblFontSize;
+                            cmd.Parameters[8].Value = dblInterval;
+                            cmd.Parameters[9].Value = strContent;
                         }
                         else
                         {
                             cmd.CommandText = "insert into " + QuoteName(CurLayer.LayerName + "_SHAPE") + " " +
-                                                    "VALUES(" + (++rowIndex) + "," + nBSM + "," + fltFontSize + "," + fltFontInterval + "," + QuoteText(strContent) + "," +
-                                                    QuoteText(strHizeName) + "," + QuoteText(strLength) + "," + m_LabelHeight + "," + m_LabelLength + "," + QuoteText(strFontName) + ")";
+                                                    "VALUES(" + (++rowIndex) + "," + nBSM + "," + x + "," + y + "," + QuoteText(strFontName) + "," +
+                                                    QuoteText(strColor) + "," + QuoteText(strBXX) + "," + dblFontSize + "," + dblInterval + "," + QuoteText(strContent) + ")";
                         }
                         cmd.ExecuteNonQuery();
                     }
@@ -932,7 +931,7 @@ namespace VCTBiz
                 cmd.Parameters.Clear();
                 // Ten parameters are bound here, although the exports receive only dictionaries.
                 // Which of these is used, if any, is decided inside the Export methods.
-                if (UserSqlParaBind)
+                if (UseSqlParaBind)
                 {
                     AddParameter(cmd, OleDbType.Integer, DBNull.Value);
                     AddParameter(cmd, OleDbType.Integer, DBNull.Value);
@@ -1030,31 +1029,32 @@ namespace VCTBiz
                             Dictionary<int, MyPolygon> dicPolygon = m_PolygonLayers[strYsdm];
                             // The polygon export needs the arcs of a paired line layer found by
                             // layer name, plus any lines filed under the polygon's own code. A
-                            // missing pairing leaves str empty, so an empty dictionary is used.
-                            string strLineYsdm = VCTReader.GetLineLayer(layer.LayerName);
-                            string str = "";
-                            if (strLineYsdm != "")
+                            // missing pairing leaves strLineYsdm empty, so an empty dictionary is
+                            // used.
+                            string strLineLayer = VCTReader.GetLineLayer(layer.LayerName);
+                            string strLineYsdm = "";
+                            if (strLineLayer != "")
                             {
                                 foreach (MyLayer l in m_LayerStructs.Values)
                                 {
-                                    if (l.LayerName == strLineYsdm)
+                                    if (l.LayerName == strLineLayer)
                                     {
-                                        str = l.YSDM;
+                                        strLineYsdm = l.YSDM;
                                         break;
                                     }
                                 }
                             }
-                            Dictionary<int, MyLine> leftLines = new Dictionary<int, MyLine>();
-                            if (m_LineLayers.ContainsKey(str))
+                            Dictionary<int, MyLine> dicLine = new Dictionary<int, MyLine>();
+                            if (m_LineLayers.ContainsKey(strLineYsdm))
                             {
-                                leftLines = m_LineLayers[str];
+                                dicLine = m_LineLayers[strLineYsdm];
                             }
-                            Dictionary<int, MyLine> Lines = new Dictionary<int, MyLine>();
+                            Dictionary<int, MyLine> dicXtraLine = new Dictionary<int, MyLine>();
                             if (m_LineLayers.ContainsKey(strYsdm))
                             {
-                                Lines = m_LineLayers[strYsdm];
+                                dicXtraLine = m_LineLayers[strYsdm];
                             }
-                            ExportPoly(tableName, pFeatClass, dicPolygon, leftLines, Lines);
+                            ExportPoly(tableName, pFeatClass, dicPolygon, dicLine, dicXtraLine);
                         }
                         else
                         {
