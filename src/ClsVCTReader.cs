@@ -238,9 +238,6 @@ namespace VCTBiz
                 return false;
             }
 
-            // This interval is overwritten below before it is logged.
-            TimeSpan ts = DateTime.Now -allTimeBegin;
-
             //导入注记层
             if (!this.ExportAnnosClass(pFWs, ConfigKeyword))
             {
@@ -251,7 +248,7 @@ namespace VCTBiz
             //释放资源
             ClearResource();
 
-            ts = DateTime.Now - allTimeBegin;
+            TimeSpan ts = DateTime.Now - allTimeBegin;
 
             //写日志
             LogMsg("\r\n-------------------------------------------------------------------------------", enumReportType.rtInform);
@@ -866,8 +863,6 @@ namespace VCTBiz
                 double x = 0;
                 double y = 0;
                 string ysdm = string.Empty;
-                string realx = string.Empty;
-                string realy = string.Empty;
                 IList<double> lstDoubles = new List<double>() ;
                 MyPoint point; 
                 while (ReadLine(out line))
@@ -1111,7 +1106,6 @@ namespace VCTBiz
 
                 int bsm = -1;//要素标识码
                 string ysdm = string.Empty;
-                string strPointNum = string.Empty;
                 int nBounaryCount = -1;
                 IList<double> dList = new List<double>() ;
                 IList<string> lstPointArray = new List<string>() ;
@@ -1923,10 +1917,8 @@ namespace VCTBiz
                 //遍历要素
                 IPolygon pPolygon = null;
                 int nCount = 0;
-                string attribute = string.Empty;
                 string attriItem = string.Empty;
 
-                int nFieldLength = -1;
                 int bsm = -1;//要素标识码
                 MyPolygon myPolygon = null;
                 string poiAttriLine = string.Empty;
@@ -2198,7 +2190,6 @@ namespace VCTBiz
                 LogMsg("正在导入" + name + " 总共" + dic.Count + "要素", enumReportType.rtInform);
 
                 //逐行读取属性表文件
-                IList<string> lstFields = new List<string>();
                 IList<int> lstIndex = new List<int>();//字段数组
                 // This method depends on ZJ having been read in TableStructure, or the lookup
                 // throws and the whole class fails.
@@ -2666,7 +2657,7 @@ namespace VCTBiz
                 pTextSym1.Font = pFont1;
                 IRgbColor pColor = new RgbColorClass();
                 pColor.Red = 0; pColor.Green = 0; pColor.Blue = 0;
-                pTextSym1.Color = (IColor)pColor;
+                pTextSym1.Color = pColor;
 
                 pTextSym1.Angle = anno.Location.Rotation;
                 pTextSym1.RightToLeft = false;
@@ -2703,7 +2694,7 @@ namespace VCTBiz
                 labelEngineLayerPpt.Offset = 0;
                 labelEngineLayerPpt.SymbolID = 0;
 
-                labelEngineLayerPpt.Symbol = (ITextSymbol)pTextSym1;
+                labelEngineLayerPpt.Symbol = pTextSym1;
 
                 //设置基础比例、比例单位、缩放比例至注记引擎
                 IAnnotateLayerTransformationProperties pAnLyrTPpts = pLbEngineLayerPpts as IAnnotateLayerTransformationProperties;
@@ -2803,7 +2794,7 @@ namespace VCTBiz
         {
             try
             {
-                string attriLine = string.Empty; ;
+                string attriLine = string.Empty;
                 IFeatureClass featureClass = null;
                 // Table names are matched in upper case against the switch below, since
                 // ReadVCTAttribute passes the name already upper-cased.
@@ -3032,7 +3023,6 @@ namespace VCTBiz
                 }
                 string layerName = string.Empty;
 
-                DateTime time0 = DateTime.Now;
 
                 IFeatureClass pFeatureClass = null;
 
@@ -3406,8 +3396,6 @@ namespace VCTBiz
                 {
                     return null;
                 }
-                //图层名
-                string layerName = lyr.m_LayerName;
                 //属性表名
                 string attriTable = lyr.m_AttriName;
                 //几何类型
