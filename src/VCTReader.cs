@@ -3429,7 +3429,7 @@ namespace VCTBiz
                 pLELP.IsExpressionSimple = true;
                 pLELP.Offset = 0;                
                 pLELP.SymbolID = 0;                                               
-                pLELP.Symbol = (ITextSymbol)pTextSymbol;  
+                pLELP.Symbol = pTextSymbol;  
            
                 IAnnotateLayerTransformationProperties pALTP = (IAnnotateLayerTransformationProperties)pALP;
                 pALTP.ReferenceScale = pSCALE.ReferenceScale;

@@ -3293,7 +3293,7 @@ namespace VCTBiz
                     return null;
                 }
                 pTextSymbol.Font = font;
-                pTextElement.Symbol = (ITextSymbol)pTextSymbol;
+                pTextElement.Symbol = pTextSymbol;
 
                 return pElement;
             }
