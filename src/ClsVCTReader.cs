@@ -690,7 +690,7 @@ namespace VCTBiz
                 string id = string.Empty;//要素代码
                 string layerName = string.Empty;
                 string geomType = string.Empty;
-                string description = string.Empty;
+                string attriName = string.Empty;
                 ClsLayerBase fc;
                 while (ReadLine(out line))
                 {
@@ -700,8 +700,8 @@ namespace VCTBiz
                     }
                     GetSubString(line, m_Delimiter, array);
                     // Each feature code line needs at least seven columns. Column 0 is the code,
-                    // column 2 the geometry type, and column 6 the description. A shorter line
-                    // throws and fails the whole section.
+                    // column 2 the geometry type, and column 6 the attribute table name. A shorter
+                    // line throws and fails the whole section.
                     id =  array[0] ;
                     geomType = array[2] ;
                     geomType = geomType.ToLower();
@@ -712,8 +712,8 @@ namespace VCTBiz
                     // Feature codes that VCTHelper cannot map to a layer name are left out. Their
                     // tables are later skipped in ReadTableAttribute.
                     if (layerName.Length == 0) continue;
-                    description =array[6] ;
-                    fc = new ClsLayerBase(layerName, description, id, geomType);
+                    attriName =array[6] ;
+                    fc = new ClsLayerBase(layerName, attriName, id, geomType);
                     // If a feature code is repeated, the first entry is kept.
                     if (!m_DicLayers.ContainsKey(id))
                     {
@@ -1106,9 +1106,9 @@ namespace VCTBiz
 
                 int bsm = -1;//要素标识码
                 string ysdm = string.Empty;
-                int nBounaryCount = -1;
+                int nBoundaryCount = -1;
                 IList<double> dList = new List<double>() ;
-                IList<string> lstPointArray = new List<string>() ;
+                IList<string> lstBsmStr = new List<string>() ;
                 MyPoint oPoint;
                 IList<int> lstBsm;
                 int tempBsm;
@@ -1134,18 +1134,18 @@ namespace VCTBiz
 
                     lstBsm = new List<int>() ;
                     ReadLine(out line);
-                    nBounaryCount = ToInteger32(line);
+                    nBoundaryCount = ToInteger32(line);
                     tempBsm = -1;
                     // Boundary identifiers are stored eight per line, so the number of lines to
                     // read is rounded up. For example, 17 identifiers take (17+7)/8 = 3 lines.
                     // Every value on each line is added, including any zero ring separators.
-                    for (int i = 0; i < (nBounaryCount + 7) / 8;++i )
+                    for (int i = 0; i < (nBoundaryCount + 7) / 8;++i )
                     {
                         ReadLine(out line);
-                        GetSubString(line, m_Delimiter, lstPointArray);
-                        for (int j = 0; j < lstPointArray.Count ; j++)
+                        GetSubString(line, m_Delimiter, lstBsmStr);
+                        for (int j = 0; j < lstBsmStr.Count ; j++)
                         {
-                            tempBsm = ToInteger32(lstPointArray[j]) ;
+                            tempBsm = ToInteger32(lstBsmStr[j]) ;
                             lstBsm.Add(tempBsm);
                         }
                     }//End for each point
@@ -1229,12 +1229,12 @@ namespace VCTBiz
 
                 int bsm = -1;//要素标识码
                 string ysdm = string.Empty;
-                string strCount = string.Empty;
-                string ysdmPoint = string.Empty;
                 string fontName = string.Empty;
+                string color = string.Empty;
+                string bxx = string.Empty;
                 double dSize = 0;
                 double dInterval =0;
-                string bxx = string.Empty;
+                string content = string.Empty;
                 IList<double> dList = new List<double>() ;
                 AnnoPoint oPoint;
                 MyAnno oMyAnno;
@@ -1257,13 +1257,13 @@ namespace VCTBiz
                     // The first of these two reads is a field that is not used. The second is the
                     // font name, and the colour follows it.
                     ReadNextLine(out line);
-                    strCount = line;//注记内容
-
-                    ReadNextLine(out line);
-                    ysdmPoint = line; //注记要素代码
-
-                    ReadNextLine(out line);
                     fontName = line;//字体
+
+                    ReadNextLine(out line);
+                    color = line; //颜色
+
+                    ReadNextLine(out line);
+                    bxx = line;//字形
 
                     ReadNextLine(out line);
                     dSize =ToDouble(line); //字体大小
@@ -1272,7 +1272,7 @@ namespace VCTBiz
                     dInterval = ToDouble(line);//字间距
 
                     ReadNextLine(out line);
-                    bxx = line; //注记系形
+                    content = line; //注记内容
 
                     ReadNextLine(out line);
                     // The control-point count is parsed but not used. Only one location line, with
@@ -1290,8 +1290,8 @@ namespace VCTBiz
                     }
                     oPoint = new AnnoPoint(dList[0], dList[1], dList[2]);
 
-                    oMyAnno = new MyAnno(strCount, ysdmPoint, fontName,
-                        dSize, dInterval,bxx, oPoint);
+                    oMyAnno = new MyAnno(fontName, color, bxx,
+                        dSize, dInterval,content, oPoint);
 
                     //根据注记的要素代码，将注记加入到对应的注记字典中去
                     switch (ysdm)
@@ -1405,7 +1405,7 @@ namespace VCTBiz
         /// <remarks>
         /// 根据字典m_DicLayers创建图层
         /// </remarks>
-        private bool ExortFeatureClasses(IFeatureWorkspace pFWS,string configKeyWord)
+        private bool ExportFeatureClasses(IFeatureWorkspace pFWS,string configKeyWord)
         {
             try
             {
@@ -1509,7 +1509,7 @@ namespace VCTBiz
                 return false;
             }
             return true;
-        }//ExortFeatureClasses
+        }//ExportFeatureClasses
 
         /// <summary>
         /// 导出VCT中读取出来的要素到要素类
@@ -1648,7 +1648,7 @@ namespace VCTBiz
                 }
 
                 int fieldCount = -1;
-                IFeatureCursor pFC = pFeatureClass.Insert(true);
+                IFeatureCursor pFCur = pFeatureClass.Insert(true);
                 IFeatureBuffer pFB = null;
                 IPoint point = null;
 
@@ -1726,20 +1726,20 @@ namespace VCTBiz
 
                     // Insert cursors buffer their writes. Flushing every m_FlushCount (5000)
                     // features bounds memory use, and the final Flush below writes the remainder.
-                    pFC.InsertFeature(pFB);
+                    pFCur.InsertFeature(pFB);
                     nCount++;
                     if (nCount % m_FlushCount == 0)
                     {
-                        pFC.Flush();
+                        pFCur.Flush();
                     }
 
                 }//ENd while read line
 
-                pFC.Flush();
+                pFCur.Flush();
                 TimeSpan ts = DateTime.Now - time0;
                 LogMsg(string.Format("导入" + attriTable + "结束,成功导入{3}要素,耗时:{0}小时{1}分{2}秒", ts.Hours, ts.Minutes, ts.Seconds, nCount), enumReportType.rtInform);
 
-                ReleaseComObject(pFC);
+                ReleaseComObject(pFCur);
             }
             catch (Exception ex)
             {
@@ -1783,7 +1783,7 @@ namespace VCTBiz
 
                 //遍历要素
                 int fieldCount = -1;
-                IFeatureCursor pFC = pFeatureClass.Insert(true);
+                IFeatureCursor pFCur = pFeatureClass.Insert(true);
                 IFeatureBuffer pFB = null;
                 IPolyline line = null;
                 int nCount = 0;
@@ -1847,14 +1847,14 @@ namespace VCTBiz
                         }
                     }//End for each field
 
-                    pFC.InsertFeature(pFB);
+                    pFCur.InsertFeature(pFB);
                     nCount++;
-                    if (nCount % m_FlushCount == 0) pFC.Flush();
+                    if (nCount % m_FlushCount == 0) pFCur.Flush();
                 }//ENd while read line
 
-                pFC.Flush();
-                ComReleaser.ReleaseCOMObject(pFC);
-                pFC = null;
+                pFCur.Flush();
+                ComReleaser.ReleaseCOMObject(pFCur);
+                pFCur = null;
 
                 TimeSpan ts = DateTime.Now - time0;
                 LogMsg(string.Format("导入" + attriTable + "结束,成功导入{3}要素,耗时:{0}小时{1}分{2}秒", ts.Hours, ts.Minutes, ts.Seconds, nCount), enumReportType.rtInform);
@@ -1923,7 +1923,7 @@ namespace VCTBiz
                 MyPolygon myPolygon = null;
                 string poiAttriLine = string.Empty;
 
-                IFeatureCursor pFC = pFeatureClass.Insert(true);
+                IFeatureCursor pFCur = pFeatureClass.Insert(true);
                 IFeatureBuffer pFB = null;
 
                 while (ReadLine(out poiAttriLine))
@@ -1987,15 +1987,15 @@ namespace VCTBiz
                         }
                     }//End for each field
 
-                    pFC.InsertFeature(pFB);
+                    pFCur.InsertFeature(pFB);
                     nCount++;
                     if (nCount % m_FlushCount == 0)
-                        pFC.Flush();
+                        pFCur.Flush();
                 }//End while read line
 
-                pFC.Flush();
-                ComReleaser.ReleaseCOMObject(pFC);
-                pFC = null;
+                pFCur.Flush();
+                ComReleaser.ReleaseCOMObject(pFCur);
+                pFCur = null;
 
                 TimeSpan ts = DateTime.Now - time0;
                 LogMsg(string.Format("导入" + attriTable + "结束,成功导入{3}要素,耗时:{0}小时{1}分{2}秒", ts.Hours, ts.Minutes, ts.Seconds, nCount), enumReportType.rtInform);
@@ -2202,7 +2202,7 @@ namespace VCTBiz
                 }
 
                 int fieldCount = -1;
-                IFeatureCursor pFC = pFeatureClass.Insert(true);
+                IFeatureCursor pFCur = pFeatureClass.Insert(true);
                 IFeatureBuffer pFB = null;
 
                 IPoint point = null;
@@ -2293,20 +2293,20 @@ namespace VCTBiz
                         }
                     }//End for each field
                     
-                    pFC.InsertFeature(pFB);
+                    pFCur.InsertFeature(pFB);
                     nCount++;
 
                     if (nCount % m_FlushCount == 0)
                     {
-                        pFC.Flush();
+                        pFCur.Flush();
                     }
                 }//End while has value
 
-                pFC.Flush();
+                pFCur.Flush();
                 TimeSpan ts = DateTime.Now - time0;
                 LogMsg(string.Format("导入" + name + "结束,成功导入{3}要素,耗时:{0}小时{1}分{2}秒", ts.Hours, ts.Minutes, ts.Seconds, nCount), enumReportType.rtInform);
 
-                ReleaseComObject(pFC);
+                ReleaseComObject(pFCur);
                 return true;
             }
             catch (Exception ex)
@@ -2636,8 +2636,8 @@ namespace VCTBiz
                     pGeomDef.SpatialReference = m_SpatialRef;
                 }
                 //初始化属性字段
-                IList<MyField> m_list = m_DicLayerFields["ZJ"];
-                foreach (MyField oMyField in m_list)
+                IList<MyField> lstMyFields = m_DicLayerFields["ZJ"];
+                foreach (MyField oMyField in lstMyFields)
                 {
                     pFieldsEdit.AddField(oMyField.ToESRIField());
                 }
@@ -3112,20 +3112,20 @@ namespace VCTBiz
             // The list is cleared first, so one buffer can be reused row after row without
             // leftover values.
             strList.Clear();
-            string[] arrary = str.Split(delimiter);
-            for (int i = 0, j = arrary.GetLength(0); i < j; ++i)
+            string[] array = str.Split(delimiter);
+            for (int i = 0, j = array.GetLength(0); i < j; ++i)
             {
-                strList.Add(arrary[i]) ;
+                strList.Add(array[i]) ;
             }
         }
         private void GetSubDouble(string str, char delimiter, IList<double> dblList)
         {
             dblList.Clear();
             // Split keeps empty parts, so a trailing delimiter adds a NaN entry.
-            string[] arrary = str.Split(delimiter);
-            for (int i = 0, j = arrary.GetLength(0); i < j; ++i)
+            string[] array = str.Split(delimiter);
+            for (int i = 0, j = array.GetLength(0); i < j; ++i)
             {
-                dblList.Add(ToDouble(arrary[i]));
+                dblList.Add(ToDouble(array[i]));
             }
         }
         /// <summary>
@@ -3193,7 +3193,7 @@ namespace VCTBiz
         /// </summary>
         private ISpatialReference ExportSpatialReference(int Meridinan, bool hasZoneNum)
         {
-            bool flag = false;
+            bool notFind = false;
             ISpatialReference pSR = null;
             ISpatialReferenceFactory pSRFact = new SpatialReferenceEnvironmentClass();
             // This initial value is used only if the switch leaves it unchanged, and every listed
@@ -3262,7 +3262,7 @@ namespace VCTBiz
                             else { projType =  esriSRProjCS4Type.esriSRProjCS_Xian1980_GK_CM_135E; };
                             break;
                         default:
-                            flag = true;
+                            notFind = true;
                             break;
                     }
                 }
@@ -3356,14 +3356,14 @@ namespace VCTBiz
                             else { projType = esriSRProjCS4Type.esriSRProjCS_Xian1980_3_Degree_GK_CM_135E; };
                             break;
                         default:
-                            flag = true;
+                            notFind = true;
                             break;
                     }
 
                 }
                 // A meridian outside the table, including the default of -1 when the header has
                 // none, gives an unknown coordinate system instead of failing the import.
-                if (flag)//默认
+                if (notFind)//默认
                 {
                     pSR = new UnknownCoordinateSystemClass();
                 }
@@ -3504,7 +3504,7 @@ namespace VCTBiz
                         pGeoDefEdit.GeometryType = esriGeometryType.esriGeometryPolygon;
                         break;
                     // Annotation layers get a polygon shape definition. However,
-                    // ExortFeatureClasses skips annotation layers, and they are created through
+                    // ExportFeatureClasses skips annotation layers, and they are created through
                     // CreateAnnoFeatureClass instead.
                     case "ANNOTATION":
                         pGeoDefEdit.GeometryType = esriGeometryType.esriGeometryPolygon;
