@@ -400,8 +400,8 @@ namespace VCTBiz
                 sinSpecialField = SpecialFields[i];
                 // An entry with fewer than two comma-separated parts would throw here, so every
                 // entry needs at least layer and field.
-                string[] signleSpecialField = sinSpecialField.Split(new char[] { ',' });
-                if (signleSpecialField[0] == strAttriName && signleSpecialField[1] == strFieldName)
+                string[] singleSpecialField = sinSpecialField.Split(new char[] { ',' });
+                if (singleSpecialField[0] == strAttriName && singleSpecialField[1] == strFieldName)
                 {
                     return sinSpecialField.Substring(sinSpecialField.IndexOf(',') + 1);
                 }
